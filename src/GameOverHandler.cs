@@ -1,0 +1,173 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class GameOverHandler : MonoBehaviour
+{
+
+    public enum EGameOverEvents
+    {
+        EActionSubmit = 1,
+        EActionNextLevel = 2,
+        EActionReplay = 3
+    }
+
+    public delegate void HandleGameOverDelegate(EGameOverEvents aEvent);
+    public static event HandleGameOverDelegate _mHandleGameEvent;
+    public delegate void soundButtonDelegate(bool aStatus);
+    public static event soundButtonDelegate mSoundDialogEvent;
+
+
+    public static GameObject mGameOverDialog;
+    public static string mGlobalCountryName = null;
+    public static int mLocalBestScore;
+    public static int mCurrentScore;
+
+    public static string mGlobalPlayerName = null;
+    public static string mLocalPlayerName = string.Empty;
+    public static string mGlobalTopScore = null;
+    public static int mLevelNo = 4;
+
+    private bool mIsLevelCompleted;
+
+
+    // Use this for initialization
+    void Start()
+    {
+        // Static reference taken before the dialog is hidden, because GameObject.Find cannot find
+        // inactive objects later.
+        mGameOverDialog = GameObject.Find("GameOverDialog");
+        mGameOverDialog.SetActive(false);
+    }
+
+    /// <summary>
+    /// Only valid after Start has run; before that mGameOverDialog is null.
+    /// </summary>
+    public static GameOverHandler GetInstance()
+    {
+        return mGameOverDialog.GetComponentInChildren<GameOverHandler>();
+    }
+
+
+    public bool IsGameOverDialog()
+    {
+        if (mGameOverDialog == null)
+        {
+            return false;
+        }
+        return mGameOverDialog.activeSelf;
+    }
+
+    public void showGameOverDialog(int aCurrentLocalScore, int aLocalTopScore, string aPlayerName)
+    {
+        mLocalBestScore = aLocalTopScore;
+        mCurrentScore = aCurrentLocalScore;
+        mLocalPlayerName = aPlayerName;
+        // mLevelNo is compared with and stored as the top score, not the current score; with
+        // mLevelNo 4 and a best of 3, LocalTopScore becomes 4.
+        if (mLevelNo > mLocalBestScore)
+        {
+            PlayerPrefs.SetInt("LocalTopScore", mLevelNo);
+        }
+
+        mGameOverDialog.SetActive(true);
+
+        // A new loader and subscription per call; the online top score fills in later through
+        // TextLoaded while local scores show at once.
+        LoadTextFromServer loader = new LoadTextFromServer();
+        loader._mTextLoaderEvent += TextLoaded;
+        loader.StartTextLoading("http://www.meltevo.mobi/score/TopTenScore.aspx?mode=1&ecount=10&order=desc&Gamecode=", this);
+
+        GameObject.Find("local_top_score_name").GetComponent<Text>().text = LanguageLoader.get_translation_by_key("Name") + " : " + aPlayerName;
+        GameObject.Find("local_top_score").GetComponent<Text>().text = LanguageLoader.get_translation_by_key("Best_Score") + " : " + aLocalTopScore;
+        GameObject.Find("local_current_score").GetComponent<Text>().text = LanguageLoader.get_translation_by_key("CurrentScore") + " : " + aCurrentLocalScore;
+        GameObject.Find("game_over_title").GetComponent<Text>().text = LanguageLoader.get_translation_by_key("level_completed");
+        mIsLevelCompleted = true;
+
+    }
+
+    public void showGameOverDialogWithoutNextLevelButon(int aCurrentLocalScore, int aLocalTopScore, string aPlayerName)
+    {
+        mIsLevelCompleted = false;
+        mLocalBestScore = aLocalTopScore;
+        mCurrentScore = aCurrentLocalScore;
+        mLocalPlayerName = aPlayerName;
+        if (mLevelNo > mLocalBestScore)
+        {
+            PlayerPrefs.SetInt("LocalTopScore", mLevelNo);
+        }
+
+        mGameOverDialog.SetActive(true);
+        LoadTextFromServer loader = new LoadTextFromServer();
+        loader._mTextLoaderEvent += TextLoaded;
+        loader.StartTextLoading("http://www.meltevo.mobi/score/TopTenScore.aspx?mode=1&ecount=10&order=desc&Gamecode=", this);
+        GameObject.Find("local_top_score_name").GetComponent<Text>().text = LanguageLoader.get_translation_by_key("Name") + " : " + aPlayerName;
+        GameObject.Find("local_top_score").GetComponent<Text>().text = LanguageLoader.get_translation_by_key("Best_Score") + " : " + aLocalTopScore;
+        GameObject.Find("local_current_score").GetComponent<Text>().text = LanguageLoader.get_translation_by_key("CurrentScore") + " : " + aCurrentLocalScore;
+        GameObject.Find("game_over_title").GetComponent<Text>().text = LanguageLoader.get_translation_by_key("game_over");
+        // Once hidden, GameObject.Find cannot reach this button, so the other dialog variant does
+        // not show it again.
+        GameObject.Find("nextLevelGameOverDlg").SetActive(false);
+    }
+
+    /// <summary>
+    /// Expects "name&lt;br/&gt;country&lt;br/&gt;score"; with "Ann&lt;br/&gt;US&lt;br/&gt;9", Items
+    /// holds Ann, US and 9. Replies of 3 characters or fewer are ignored, and fewer than three
+    /// fields throw.
+    /// </summary>
+    public void TextLoaded(string aText)
+    {
+        aText = aText.Replace("<br/>", "#");
+        if (aText.Length > 3)
+        {
+            string[] Items = aText.Split('#');
+            mGlobalPlayerName = Items[0];
+            mGlobalCountryName = Items[1];
+            mGlobalTopScore = Items[2];
+            GameObject.Find("global_top_score_name").GetComponent<Text>().text = LanguageLoader.get_translation_by_key("Name") + " : " + mGlobalPlayerName;
+            GameObject.Find("global_player_country").GetComponent<Text>().text = LanguageLoader.get_translation_by_key("CountryName") + " : " + mGlobalCountryName;
+            GameObject.Find("global_top_score").GetComponent<Text>().text = LanguageLoader.get_translation_by_key("Best_Score") + " : " + mGlobalTopScore;
+            // The title is set again here because the asynchronous reply may arrive after the
+            // other dialog variant has changed it.
+            if (mIsLevelCompleted)
+            {
+                GameObject.Find("game_over_title").GetComponent<Text>().text = LanguageLoader.get_translation_by_key("level_completed");
+            }
+            else {
+                GameObject.Find("game_over_title").GetComponent<Text>().text = LanguageLoader.get_translation_by_key("game_over");
+            }
+        }
+    }
+
+    public void HandleGameOverDialogEvent(int aEventNumber)
+    {
+
+        switch (aEventNumber)
+        {
+            case (int)EGameOverEvents.EActionSubmit:
+                mGameOverDialog.SetActive(false);
+                // The event is invoked once and then cleared, so each caller must resubscribe
+                // before the next dialog; with no subscriber the call throws.
+                _mHandleGameEvent(EGameOverEvents.EActionSubmit);
+                _mHandleGameEvent = null;
+                break;
+            case (int)EGameOverEvents.EActionNextLevel:
+                mGameOverDialog.SetActive(false);
+
+                _mHandleGameEvent(EGameOverEvents.EActionNextLevel);
+                _mHandleGameEvent = null;
+                break;
+            case (int)EGameOverEvents.EActionReplay:
+                mGameOverDialog.SetActive(false);
+
+                _mHandleGameEvent(EGameOverEvents.EActionReplay);
+                _mHandleGameEvent = null;
+                break;
+        }
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+
+    }
+}
