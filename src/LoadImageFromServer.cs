@@ -1,0 +1,36 @@
+using UnityEngine;
+using System.Collections;
+
+/// <summary>
+/// Downloads an image by WWW on a coroutine of the caller's behaviour and raises the event with the
+/// texture, or with null when the request fails.
+/// </summary>
+public class LoadImageFromServer
+{
+    public delegate void ImageLoaderDelegate(Texture2D aTexture);
+    public event ImageLoaderDelegate _mTextureLoaderEvent;
+
+    public void LoadImage(string aUrl, MonoBehaviour aBehaviour, Vector2 aSize)
+    {
+        aBehaviour.StartCoroutine(Load(aUrl, aSize));
+    }
+
+    /// <summary>
+    /// aSize only sets the texture's starting size; LoadImage gives it the image's own size.
+    /// </summary>
+    private IEnumerator Load(string aUrl, Vector2 aSize)
+    {
+        WWW lWww = new WWW(aUrl);
+        yield return lWww;
+        Texture2D lTexture = null;
+        if (string.IsNullOrEmpty(lWww.error))
+        {
+            lTexture = new Texture2D((int)aSize.x, (int)aSize.y);
+            lTexture.LoadImage(lWww.bytes);
+        }
+        if (_mTextureLoaderEvent != null)
+        {
+            _mTextureLoaderEvent(lTexture);
+        }
+    }
+}

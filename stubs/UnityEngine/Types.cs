@@ -1,0 +1,258 @@
+// Stand-in for Unity's value types and static services: vectors, colours, time, random, input,
+// application, screen and log.
+using System;
+
+namespace UnityEngine
+{
+    public struct Vector2
+    {
+        public float x;
+        public float y;
+
+        public Vector2(float aX, float aY)
+        {
+            x = aX;
+            y = aY;
+        }
+
+        public static implicit operator Vector3(Vector2 aVector)
+        {
+            return new Vector3(aVector.x, aVector.y, 0);
+        }
+
+        public static implicit operator Vector2(Vector3 aVector)
+        {
+            return new Vector2(aVector.x, aVector.y);
+        }
+    }
+
+    public struct Vector3
+    {
+        public float x;
+        public float y;
+        public float z;
+
+        public static readonly Vector3 zero = new Vector3(0, 0, 0);
+
+        public Vector3(float aX, float aY, float aZ = 0)
+        {
+            x = aX;
+            y = aY;
+            z = aZ;
+        }
+    }
+
+    public struct Rect
+    {
+        public float x;
+        public float y;
+        public float width;
+        public float height;
+
+        public Rect(float aX, float aY, float aWidth, float aHeight)
+        {
+            x = aX;
+            y = aY;
+            width = aWidth;
+            height = aHeight;
+        }
+    }
+
+    public struct Color
+    {
+        public float r;
+        public float g;
+        public float b;
+        public float a;
+
+        public static readonly Color white = new Color(1, 1, 1);
+        public static readonly Color black = new Color(0, 0, 0);
+        public static readonly Color green = new Color(0, 1, 0);
+        public static readonly Color red = new Color(1, 0, 0);
+
+        public Color(float aR, float aG, float aB, float aA = 1)
+        {
+            r = aR;
+            g = aG;
+            b = aB;
+            a = aA;
+        }
+    }
+
+    public struct Color32
+    {
+        public byte r;
+        public byte g;
+        public byte b;
+        public byte a;
+
+        public Color32(byte aR, byte aG, byte aB, byte aA)
+        {
+            r = aR;
+            g = aG;
+            b = aB;
+            a = aA;
+        }
+
+        public static implicit operator Color(Color32 aColor)
+        {
+            return new Color(aColor.r / 255f, aColor.g / 255f, aColor.b / 255f, aColor.a / 255f);
+        }
+    }
+
+    public static class Time
+    {
+        public static float time
+        {
+            get { return (float)EngineHost.mTime; }
+        }
+
+        public static float deltaTime
+        {
+            get { return EngineHost.FrameTime; }
+        }
+    }
+
+    public static class Random
+    {
+        private static System.Random mRandom = new System.Random();
+
+        public static void InitState(int aSeed)
+        {
+            mRandom = new System.Random(aSeed);
+        }
+
+        /// <summary>
+        /// The top is left out; an empty range gives the bottom, as in Unity.
+        /// </summary>
+        public static int Range(int aMin, int aMax)
+        {
+            return aMin < aMax ? mRandom.Next(aMin, aMax) : aMin;
+        }
+
+        public static float Range(float aMin, float aMax)
+        {
+            return aMin + (float)mRandom.NextDouble() * (aMax - aMin);
+        }
+    }
+
+    public static class Debug
+    {
+        public static void Log(object aMessage)
+        {
+            Console.Error.WriteLine(aMessage);
+        }
+    }
+
+    public static class Screen
+    {
+        public static int width = 720;
+        public static int height = 1280;
+    }
+
+    public static class Application
+    {
+        public static bool isEditor
+        {
+            get { return false; }
+        }
+
+        /// <summary>
+        /// The scene is swapped at the end of the frame.
+        /// </summary>
+        public static void LoadLevel(string aName)
+        {
+            EngineHost.mPendingLevel = aName;
+        }
+
+        public static void Quit()
+        {
+            Console.WriteLine("app: quit");
+            EngineHost.mIsQuit = true;
+        }
+
+        public static void OpenURL(string aUrl)
+        {
+            Console.WriteLine("open url: " + aUrl);
+        }
+    }
+
+    public enum KeyCode
+    {
+        None = 0,
+        Backspace = 8,
+        Return = 13,
+        Escape = 27,
+        Space = 32
+    }
+
+    public enum TouchPhase
+    {
+        Began,
+        Moved,
+        Stationary,
+        Ended,
+        Canceled
+    }
+
+    public struct Touch
+    {
+        public Vector2 position;
+        public TouchPhase phase;
+    }
+
+    /// <summary>
+    /// Keys and the one finger that the host feeds.
+    /// </summary>
+    public static class Input
+    {
+        internal static KeyCode mPendingKey;
+        internal static KeyCode mKey;
+        internal static Touch mTouch;
+        internal static bool mTouching;
+
+        internal static void BeginFrame()
+        {
+            mKey = mPendingKey;
+            mPendingKey = KeyCode.None;
+        }
+
+        internal static void EndFrame()
+        {
+            mKey = KeyCode.None;
+            if (mTouch.phase == TouchPhase.Began)
+            {
+                mTouch.phase = TouchPhase.Stationary;
+            }
+            else if (mTouch.phase == TouchPhase.Ended)
+            {
+                mTouching = false;
+            }
+        }
+
+        public static bool anyKey
+        {
+            get { return mKey != KeyCode.None; }
+        }
+
+        public static bool GetKey(KeyCode aKey)
+        {
+            return aKey != KeyCode.None && mKey == aKey;
+        }
+
+        public static bool GetKeyDown(KeyCode aKey)
+        {
+            return GetKey(aKey);
+        }
+
+        public static int touchCount
+        {
+            get { return mTouching ? 1 : 0; }
+        }
+
+        public static Touch GetTouch(int aIndex)
+        {
+            return mTouch;
+        }
+    }
+}
