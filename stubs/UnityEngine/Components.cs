@@ -167,15 +167,18 @@ namespace UnityEngine
         {
             foreach (Tuple<string, float, string> lEvent in mClipEvents.Where(lEvent => lEvent.Item1 == aBool))
             {
-                EngineHost.mClipEvents.Add(Tuple.Create(EngineHost.mTime + lEvent.Item2, this, lEvent.Item3));
+                EngineHost.mClipEvents.Add(Tuple.Create(EngineHost.mTime + lEvent.Item2, this, lEvent));
             }
         }
 
-        internal void Fire(string aMessage)
+        /// <summary>
+        /// Left out when the animation has left the state since, as its bool tells.
+        /// </summary>
+        internal void Fire(Tuple<string, float, string> aEvent)
         {
-            if (!mDestroyed && gameObject.activeInHierarchy)
+            if (!mDestroyed && gameObject.activeInHierarchy && (aEvent.Item1 == null || mBools[aEvent.Item1]))
             {
-                SendMessage(aMessage);
+                SendMessage(aEvent.Item3);
             }
         }
 

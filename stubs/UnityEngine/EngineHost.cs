@@ -15,7 +15,7 @@ namespace UnityEngine
 
         internal static readonly List<Coroutine> mCoroutines = new List<Coroutine>();
         internal static readonly List<Object> mPendingDestroy = new List<Object>();
-        internal static readonly List<Tuple<double, Animator, string>> mClipEvents = new List<Tuple<double, Animator, string>>();
+        internal static readonly List<Tuple<double, Animator, Tuple<string, float, string>>> mClipEvents = new List<Tuple<double, Animator, Tuple<string, float, string>>>();
         internal static readonly Dictionary<string, GameObject> mPrefabs = new Dictionary<string, GameObject>();
         private static readonly Dictionary<string, Action> mScenes = new Dictionary<string, Action>();
         internal static string mPendingLevel;
@@ -113,7 +113,7 @@ namespace UnityEngine
             }
             Resume(false);
             Resume(true);
-            foreach (Tuple<double, Animator, string> lEvent in mClipEvents.ToArray())
+            foreach (Tuple<double, Animator, Tuple<string, float, string>> lEvent in mClipEvents.ToArray())
             {
                 if (lEvent.Item1 <= mTime + 1e-6)
                 {
