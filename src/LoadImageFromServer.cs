@@ -16,7 +16,7 @@ public class LoadImageFromServer
     }
 
     /// <summary>
-    /// aSize only sets the texture's starting size; LoadImage gives it the image's own size.
+    /// The texture takes the image's own size; aSize is the size the caller shows it at.
     /// </summary>
     private IEnumerator Load(string aUrl, Vector2 aSize)
     {
@@ -25,8 +25,7 @@ public class LoadImageFromServer
         Texture2D lTexture = null;
         if (string.IsNullOrEmpty(lWww.error))
         {
-            lTexture = new Texture2D((int)aSize.x, (int)aSize.y);
-            lTexture.LoadImage(lWww.bytes);
+            lTexture = lWww.texture;
         }
         if (_mTextureLoaderEvent != null)
         {

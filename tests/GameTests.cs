@@ -1,0 +1,349 @@
+using System.IO;
+using System.Text.RegularExpressions;
+using Xunit;
+
+/// <summary>
+/// The jobs of the game, played through the host as a player would.
+/// </summary>
+public class GameTests
+{
+    [Fact]
+    public void StartShowsNoticeOnceAndAsksForSound()
+    {
+        using (Player lPlayer = new Player())
+        {
+            Assert.Contains("NoticeText:", lPlayer.Launch("show"));
+            Assert.DoesNotContain("NoticeText:", lPlayer.Send(Player.OK, "show"));
+            Assert.Contains("EntryExitQuestionText: Do you want to play with sound?", lPlayer.Send("show"));
+            Assert.Contains("sound: play music-normal (loop)", lPlayer.Send(Player.YES));
+            string lSecond = lPlayer.Launch("show", Player.NO);
+            Assert.DoesNotContain("NoticeText:", lSecond);
+            Assert.DoesNotContain("sound: play music", lSecond);
+        }
+    }
+
+    [Fact]
+    public void OperationThenModeOpensGameAndBackReturnsToOperations()
+    {
+        using (Player lPlayer = new Player())
+        {
+            lPlayer.Launch(Player.OK, Player.YES, Player.Button(3));
+            Assert.Contains("MultiplyButton:", lPlayer.Send("key Escape", "show"));
+            string lGame = lPlayer.Send(Player.Button(3), Player.Button(12), "show");
+            Assert.Contains("TargetText: Solve 10 equations.", lGame);
+            Assert.Matches(@"QText1: \d+ \* \d+ = \?", lPlayer.Send(Player.Button(4), "show"));
+        }
+    }
+
+    [Theory]
+    [InlineData(1)]
+    [InlineData(2)]
+    [InlineData(3)]
+    [InlineData(4)]
+    public void EachOperationPutsOneSumsAnswerOnTheBox(int aOperation)
+    {
+        using (Player lPlayer = new Player())
+        {
+            lPlayer.StartGame(aOperation, 11);
+            for (int i = 0; i < 3; i++)
+            {
+                string lShow = lPlayer.Send("show");
+                int lAnswer = int.Parse(Regex.Match(lShow, @"ResultText: (\d+)").Groups[1].Value);
+                Assert.Contains(lAnswer, new[] { Player.Value(lShow, 1), Player.Value(lShow, 2), Player.Value(lShow, 3) });
+                Assert.DoesNotContain(-1, new[] { Player.Value(lShow, 1), Player.Value(lShow, 2), Player.Value(lShow, 3) });
+                lPlayer.Catch(true);
+            }
+        }
+    }
+
+    [Fact]
+    public void InfinityScoresRightPicksAndTakesAPointForWrongOrNone()
+    {
+        using (Player lPlayer = new Player())
+        {
+            lPlayer.StartGame(1, 11);
+            Assert.Contains("HelpSprite: Now you are ready to play", lPlayer.Catch(true) + lPlayer.Send("show"));
+            lPlayer.Catch(true);
+            Assert.Contains("ScoreTextSprite: 02", lPlayer.Send("show"));
+            Assert.Contains("sound: one shot wrong", lPlayer.Catch(false));
+            Assert.Contains("ScoreTextSprite: 01", lPlayer.Send("show"));
+            lPlayer.Catch(null);
+            Assert.Contains("ScoreTextSprite: 00", lPlayer.Send("show"));
+        }
+    }
+
+    [Fact]
+    public void TutorialMissCostsNothing()
+    {
+        using (Player lPlayer = new Player())
+        {
+            lPlayer.StartGame(2, 11);
+            lPlayer.Send("touch GameObject_1", "release");
+            lPlayer.Catch(false);
+            string lShow = lPlayer.Send("show");
+            Assert.Contains("ScoreTextSprite: 00", lShow);
+            Assert.Contains("HelpSprite: Hold the sum", lShow);
+        }
+    }
+
+    [Fact]
+    public void StreakBonusGivesThreeThenFiveAndFasterMusic()
+    {
+        using (Player lPlayer = new Player())
+        {
+            lPlayer.StartGame(1, 11);
+            string lOut = lPlayer.Catch(true) + lPlayer.Catch(true) + lPlayer.Catch(true);
+            Assert.Contains("sound: one shot bonus", lOut);
+            string lShow = lPlayer.Send("show");
+            Assert.Contains("ScoreTextSprite: 06", lShow);
+            Assert.Contains("BonusTextSprite: +3", lShow);
+            for (int i = 0; i < 5; i++)
+            {
+                lOut += lPlayer.Catch(true);
+            }
+            lShow = lPlayer.Send("show");
+            Assert.Contains("ScoreTextSprite: 16", lShow);
+            Assert.Contains("BonusTextSprite: +5", lShow);
+            Assert.Contains("sound: play music-faster", lOut);
+        }
+    }
+
+    [Fact]
+    public void TargetModeLosesLivesToGameOverThenResults()
+    {
+        using (Player lPlayer = new Player())
+        {
+            lPlayer.Submit("Bob", "Chile", 40, "Math_Game_Target_Mode");
+            lPlayer.StartGame(1, 12);
+            lPlayer.Send(Player.Button(4));
+            lPlayer.Catch(true);
+            lPlayer.Catch(false);
+            Assert.Contains("LifeSprite3: [image life, faded]", lPlayer.Send("show"));
+            lPlayer.Catch(false);
+            string lOut = lPlayer.Catch(false) + lPlayer.Send("wait 2", "show");
+            Assert.Contains("sound: one shot game-over", lOut);
+            Assert.Contains("ad: interstitial shown", lOut);
+            Assert.Contains("TitleText: GAME OVER", lOut);
+            Assert.Contains("LocalScoreText: Current Score: 1", lOut);
+            Assert.Contains("GlobalScoreText: Name: Bob", lOut);
+            Assert.DoesNotContain("NextButton", lOut);
+            Assert.Contains("InfinityImage:", lPlayer.Send("call \"Main Camera\" ButtonClicked 1", "show"));
+        }
+    }
+
+    [Fact]
+    public void TargetCompletedRaisesNextTargetByAQuarter()
+    {
+        using (Player lPlayer = new Player())
+        {
+            lPlayer.StartGame(1, 12);
+            lPlayer.Send(Player.Button(4));
+            string lOut = string.Empty;
+            for (int i = 0; i < 10; i++)
+            {
+                lOut += lPlayer.Catch(true);
+            }
+            Assert.Contains("sound: one shot completed", lOut);
+            Assert.Contains("TitleText: COMPLETED", lPlayer.Send("wait 2", "show"));
+            Assert.Contains("TargetText: Solve 12 equations.", lPlayer.Send(Player.Button(2), "show"));
+        }
+    }
+
+    [Fact]
+    public void TimeModeClockRunsDownToTimeOver()
+    {
+        using (Player lPlayer = new Player())
+        {
+            Assert.Contains("TargetText: Get 4 points in 30 seconds.", lPlayer.StartGame(1, 13) + lPlayer.Send("show"));
+            lPlayer.Send(Player.Button(4));
+            lPlayer.Catch(true);
+            Assert.Matches(@"TimerSprite: 00:00:2\d", lPlayer.Send("show"));
+            Assert.Contains("sound: one shot game-over", lPlayer.Send("wait 30"));
+            Assert.Contains("TitleText: TIME OVER", lPlayer.Send("wait 2", "show"));
+        }
+    }
+
+    [Fact]
+    public void TimeGoalsGrowFromFourToElevenThenBySixteen()
+    {
+        using (Player lPlayer = new Player())
+        {
+            lPlayer.StartGame(1, 13);
+            lPlayer.Send(Player.Button(4));
+            lPlayer.Catch(true);
+            lPlayer.Catch(true);
+            lPlayer.Catch(true);
+            Assert.Contains("TitleText: COMPLETED", lPlayer.Send("wait 2", "show"));
+            Assert.Contains("TargetText: Get 11 points in 01 minute.", lPlayer.Send(Player.Button(2), "show"));
+            lPlayer.Send(Player.Button(4));
+            for (int i = 0; i < 8; i++)
+            {
+                lPlayer.Catch(true);
+            }
+            lPlayer.Send("wait 2");
+            Assert.Contains("TargetText: Get 27 points in 01 minute and 30 seconds.", lPlayer.Send(Player.Button(2), "show"));
+        }
+    }
+
+    [Fact]
+    public void BackKeyPausesResumesRestartsAndLeaves()
+    {
+        using (Player lPlayer = new Player())
+        {
+            lPlayer.StartGame(1, 11);
+            lPlayer.Catch(true);
+            string lPause = lPlayer.Send("key Escape", "show");
+            Assert.Contains("TitleText: GAME PAUSE", lPause);
+            Assert.Contains("TargetLocalScoreText: Current Score: 1", lPause);
+            Assert.DoesNotContain("TitleText:", lPlayer.Send(Player.Button(5), "show"));
+            lPlayer.Send("key Escape");
+            Assert.Contains("ScoreTextSprite: 00", lPlayer.Send(Player.Button(3), "show"));
+            lPlayer.Send("key Escape", "wait 1");
+            Assert.Contains("InfinityImage:", lPlayer.Send("key Escape", "show"));
+        }
+    }
+
+    [Fact]
+    public void BestScoreIsKeptAndCelebrated()
+    {
+        using (Player lPlayer = new Player())
+        {
+            File.WriteAllText(lPlayer.mPrefs, "InfinityScore=2\n");
+            lPlayer.StartGame(1, 11);
+            string lOut = lPlayer.Catch(true) + lPlayer.Catch(true) + lPlayer.Catch(true) + lPlayer.Send("show");
+            Assert.Contains("BestScoreSprite: NEW BEST SCORE", lOut);
+            Assert.Contains("sound: one shot best-score", lOut);
+            Assert.Contains("Best Score: 6", lPlayer.Send("key Escape", "show"));
+        }
+    }
+
+    [Fact]
+    public void SubmittedScoreIsShownOnTheLeaderboard()
+    {
+        using (Player lPlayer = new Player())
+        {
+            lPlayer.StartGame(1, 11);
+            lPlayer.Catch(true);
+            lPlayer.Send("key Escape", Player.Button(6));
+            Assert.Contains("toast: Please enter your name.", lPlayer.Send("call SubmitScoreCanvas HandleSubmitScoreDialog 1"));
+            Assert.Contains("picker: countries", lPlayer.Send("type NameInputField Ann", "call SubmitScoreCanvas HandleSubmitScoreDialog 2"));
+            lPlayer.Send("choose India");
+            Assert.Contains("toast: Score submitted.", lPlayer.Send("call SubmitScoreCanvas HandleSubmitScoreDialog 1"));
+            lPlayer.Submit("Roberto", "Argentina", 9, "Math_Game_Inifinity_Mode");
+            string lBoard = lPlayer.Launch(Player.NO, Player.Button(9), "show");
+            Assert.Contains("PlayerName1: Roberto 9", lBoard);
+            Assert.Contains("PlayerName2: Ann 1", lBoard);
+            Assert.Contains("PlayerCountry2: India", lBoard);
+        }
+    }
+
+    [Fact]
+    public void LeaderboardTabsShowFlagsOrSayTheServerFailed()
+    {
+        using (Player lPlayer = new Player())
+        {
+            lPlayer.Submit("Cy", "Peru", 50, "Math_Game_Time_Mode");
+            lPlayer.Submit("Di", "United_States", 20, "Math_Game_Time_Mode");
+            lPlayer.Submit("Esteban", "Uruguay", 7, "Math_Game_Target_Mode");
+            lPlayer.Submit("Fernanda", "Paraguay", 3, "Math_Game_Target_Mode");
+            lPlayer.Launch(Player.OK, Player.NO, Player.Button(9), "wait 1");
+            string lBoard = lPlayer.Send("call LeaderBoardDlg ButtonHandler 3", "show");
+            Assert.Contains("PlayerName1: Cy 50", lBoard);
+            Assert.Contains("PlayerCountry2: United States", lBoard);
+            Assert.Contains("PlayerFlag2: [image United_States]", lBoard);
+            Assert.Contains("PlayerName1: Esteban 7", lPlayer.Send("call LeaderBoardDlg ButtonHandler 2", "wait 1", "show"));
+        }
+        using (Player lPlayer = new Player(false))
+        {
+            string lOut = lPlayer.Launch(Player.OK, Player.NO, Player.Button(9), "show");
+            Assert.Contains("toast: Unable to establish connection. Try again!!!", lOut);
+            Assert.DoesNotContain("ScoreBoardPlayer1", lOut);
+        }
+    }
+
+    [Fact]
+    public void RateUsComesEverySecondLaunchUntilAnswered()
+    {
+        using (Player lPlayer = new Player())
+        {
+            Assert.DoesNotContain("TAP SMILEY", lPlayer.Launch(Player.OK, Player.YES, "show"));
+            Assert.Contains("tap_Smiley_to_rate_us: TAP SMILEY TO RATE US", lPlayer.Launch(Player.YES, "show"));
+            lPlayer.Send("call RateUsCanvas HandleRateUsDialog 7");
+            Assert.DoesNotContain("TAP SMILEY", lPlayer.Launch(Player.YES, "show"));
+            lPlayer.Launch(Player.YES);
+            Assert.Contains("email: to", lPlayer.Send("call RateUsCanvas HandleRateUsDialog 2"));
+            lPlayer.Launch(Player.YES);
+            Assert.DoesNotContain("TAP SMILEY", lPlayer.Launch(Player.YES, "show"));
+        }
+    }
+
+    [Fact]
+    public void RateUsHighStarsOpenTheStorePage()
+    {
+        using (Player lPlayer = new Player())
+        {
+            lPlayer.Launch(Player.OK, Player.YES);
+            lPlayer.Launch(Player.YES);
+            Assert.Contains("open url: market://details?id=com.example.mathgame", lPlayer.Send("call RateUsCanvas HandleRateUsDialog 4"));
+        }
+    }
+
+    [Fact]
+    public void MenuButtonsOpenPagesShareAndToggleSound()
+    {
+        using (Player lPlayer = new Player())
+        {
+            lPlayer.Launch(Player.OK, Player.YES);
+            Assert.Contains("open url: market://details?id=com.example.mathgame", lPlayer.Send(Player.Button(5)));
+            Assert.Contains("open url: https://www.facebook.com/valtano/", lPlayer.Send(Player.Button(7)));
+            Assert.Contains("intent: android.intent.action.SEND type=text/plain", lPlayer.Send(Player.Button(8)));
+            Assert.Contains("HelpText:", lPlayer.Send(Player.Button(10), "show"));
+            string lOff = lPlayer.Send(Player.OK, Player.Button(6), "show");
+            Assert.Contains("sound: stop", lOff);
+            Assert.Contains("SoundButton: SOUND [image VOLUME-OFF]", lOff);
+            Assert.DoesNotContain("sound:", lPlayer.Send(Player.Button(1), "key Escape"));
+        }
+    }
+
+    [Fact]
+    public void BackKeyClosesPanelsThenAsksToExit()
+    {
+        using (Player lPlayer = new Player())
+        {
+            lPlayer.Launch(Player.OK, Player.YES, Player.Button(10));
+            Assert.DoesNotContain("HelpText:", lPlayer.Send("key Escape", "show"));
+            lPlayer.Send(Player.Button(9));
+            Assert.DoesNotContain("ScoreBoardPlayer1", lPlayer.Send("key Escape", "show"));
+            string lExit = lPlayer.Send("key Escape", "show");
+            Assert.Contains("sound: stop", lExit);
+            Assert.Contains("EntryExitQuestionText: Do you want to exit?", lExit);
+            Assert.Contains("sound: play music-normal", lPlayer.Send(Player.NO));
+            lPlayer.Send("key Escape");
+            Assert.Contains("app: quit", lPlayer.Send(Player.YES));
+        }
+    }
+
+    [Fact]
+    public void AdsBannerAroundDialogsAndHouseAdvertClick()
+    {
+        using (Player lPlayer = new Player())
+        {
+            string lStart = lPlayer.Launch("show");
+            Assert.Contains("ad: banner hidden", lStart);
+            Assert.Contains("EntryExitAdvertisement: [image house_ad]", lStart);
+            Assert.Contains("open url: market://details?id=com.example.promoted", lPlayer.Send("call EntryExitDialogCanvas HandleEntryExitDialog 3"));
+            Assert.Contains("ad: banner shown", lPlayer.Send(Player.YES));
+            Assert.Contains("ad: banner hidden", lPlayer.Send(Player.Button(1), Player.Button(11)));
+        }
+    }
+
+    [Fact]
+    public void SoundOffKeepsTheGameSilent()
+    {
+        using (Player lPlayer = new Player())
+        {
+            string lOut = lPlayer.StartGame(1, 11, false) + lPlayer.Catch(true) + lPlayer.Catch(false);
+            Assert.DoesNotContain("sound:", lOut);
+        }
+    }
+}
