@@ -30,16 +30,24 @@ public sealed class Player : IDisposable
     public Player(bool aServer = true)
     {
         File.Delete(mPrefs);
+        mServerUrl = FreeUrl();
+        if (aServer)
+        {
+            mServer = Start("GameServer.dll " + mServerUrl.Split(':')[2]);
+            mServer.StandardOutput.ReadLine();
+        }
+    }
+
+    /// <summary>
+    /// A loopback address where nothing listens yet.
+    /// </summary>
+    public static string FreeUrl()
+    {
         TcpListener lListener = new TcpListener(IPAddress.Loopback, 0);
         lListener.Start();
         int lPort = ((IPEndPoint)lListener.LocalEndpoint).Port;
         lListener.Stop();
-        mServerUrl = "http://127.0.0.1:" + lPort;
-        if (aServer)
-        {
-            mServer = Start("GameServer.dll " + lPort);
-            mServer.StandardOutput.ReadLine();
-        }
+        return "http://127.0.0.1:" + lPort;
     }
 
     public static string Button(int aId)
