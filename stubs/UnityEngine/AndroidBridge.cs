@@ -101,11 +101,6 @@ namespace UnityEngine
             Invoke(true, aMethodName, aArgs);
         }
 
-        public T CallStatic<T>(string aMethodName, params object[] aArgs)
-        {
-            return Convert<T>(Invoke(true, aMethodName, aArgs));
-        }
-
         public T Get<T>(string aFieldName)
         {
             return Convert<T>(Field(false, aFieldName));
@@ -151,11 +146,8 @@ namespace UnityEngine
     /// </summary>
     public class AndroidJavaProxy
     {
-        public readonly string javaInterface;
-
         public AndroidJavaProxy(string aJavaInterface)
         {
-            javaInterface = aJavaInterface;
         }
 
         public virtual AndroidJavaObject Invoke(string aMethodName, object[] aArgs)

@@ -200,11 +200,6 @@ namespace UnityEngine
             return Load(aPath, typeof(Object));
         }
 
-        public static T Load<T>(string aPath) where T : Object
-        {
-            return Load(aPath, typeof(T)) as T;
-        }
-
         public static Object Load(string aPath, Type aType)
         {
             GameObject lPrefab;
@@ -270,17 +265,6 @@ namespace UnityEngine
         public static void SetInt(string aKey, int aValue)
         {
             Set(aKey, aValue.ToString());
-        }
-
-        public static string GetString(string aKey, string aDefault = "")
-        {
-            string lValue;
-            return Values.TryGetValue(aKey, out lValue) ? lValue : aDefault;
-        }
-
-        public static void SetString(string aKey, string aValue)
-        {
-            Set(aKey, aValue);
         }
 
         public static void DeleteAll()

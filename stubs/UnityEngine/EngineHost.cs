@@ -14,7 +14,6 @@ namespace UnityEngine
         public const float FrameTime = 0.05f;
 
         internal static readonly List<Coroutine> mCoroutines = new List<Coroutine>();
-        internal static readonly List<Object> mPendingDestroy = new List<Object>();
         internal static readonly List<Tuple<double, Animator, Tuple<string, float, string>>> mClipEvents = new List<Tuple<double, Animator, Tuple<string, float, string>>>();
         internal static readonly Dictionary<string, GameObject> mPrefabs = new Dictionary<string, GameObject>();
         private static readonly Dictionary<string, Action> mScenes = new Dictionary<string, Action>();
@@ -84,7 +83,7 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// One frame: Start, Update, coroutines, end of frame, clip events, destroys, level load.
+        /// One frame: Start, Update, coroutines, end of frame, clip events, level load.
         /// </summary>
         public static void RunFrame()
         {
@@ -121,11 +120,6 @@ namespace UnityEngine
                     lEvent.Item2.Fire(lEvent.Item3);
                 }
             }
-            foreach (Object lObject in mPendingDestroy.ToArray())
-            {
-                Object.DestroyImmediate(lObject);
-            }
-            mPendingDestroy.Clear();
             Input.EndFrame();
             if (mPendingLevel != null)
             {

@@ -63,14 +63,6 @@ namespace UnityEngine
             return ((GameObject)aOriginal).Clone(null);
         }
 
-        /// <summary>
-        /// Destroyed at the end of the frame, as in Unity.
-        /// </summary>
-        public static void Destroy(Object aObject)
-        {
-            EngineHost.mPendingDestroy.Add(aObject);
-        }
-
         public static void DestroyImmediate(Object aObject)
         {
             if (aObject is GameObject lObject)
@@ -99,10 +91,6 @@ namespace UnityEngine
         private readonly Transform mTransform;
 
         public string tag = "Untagged";
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string aName)
         {
@@ -395,11 +383,6 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine aRoutine)
         {
             EngineHost.mCoroutines.Remove(aRoutine);
-        }
-
-        public void StopAllCoroutines()
-        {
-            EngineHost.mCoroutines.RemoveAll(lCoroutine => lCoroutine.mOwner == this);
         }
     }
 

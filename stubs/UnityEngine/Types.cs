@@ -68,7 +68,6 @@ namespace UnityEngine
         public static readonly Color white = new Color(1, 1, 1);
         public static readonly Color black = new Color(0, 0, 0);
         public static readonly Color green = new Color(0, 1, 0);
-        public static readonly Color red = new Color(1, 0, 0);
 
         public Color(float aR, float aG, float aB, float aA = 1)
         {
@@ -97,19 +96,6 @@ namespace UnityEngine
         public static implicit operator Color(Color32 aColor)
         {
             return new Color(aColor.r / 255f, aColor.g / 255f, aColor.b / 255f, aColor.a / 255f);
-        }
-    }
-
-    public static class Time
-    {
-        public static float time
-        {
-            get { return (float)EngineHost.mTime; }
-        }
-
-        public static float deltaTime
-        {
-            get { return EngineHost.FrameTime; }
         }
     }
 
@@ -147,7 +133,6 @@ namespace UnityEngine
     public static class Screen
     {
         public static int width = 720;
-        public static int height = 1280;
     }
 
     public static class Application
@@ -170,20 +155,12 @@ namespace UnityEngine
             Console.WriteLine("app: quit");
             EngineHost.mIsQuit = true;
         }
-
-        public static void OpenURL(string aUrl)
-        {
-            Console.WriteLine("open url: " + aUrl);
-        }
     }
 
     public enum KeyCode
     {
         None = 0,
-        Backspace = 8,
-        Return = 13,
-        Escape = 27,
-        Space = 32
+        Escape = 27
     }
 
     public enum TouchPhase
