@@ -150,6 +150,26 @@ public class GameTests
     }
 
     [Fact]
+    public void TenthRightInARowGivesALifeBack()
+    {
+        using (Player lPlayer = new Player())
+        {
+            File.WriteAllText(lPlayer.mPrefs, "TargetQuestions=15\n");
+            lPlayer.StartGame(1, 12);
+            lPlayer.Send(Player.Button(4));
+            lPlayer.Catch(true);
+            lPlayer.Catch(false);
+            for (int i = 0; i < 9; i++)
+            {
+                lPlayer.Catch(true);
+            }
+            Assert.Contains("LifeSprite3: [image life, faded]", lPlayer.Send("show"));
+            lPlayer.Catch(true);
+            Assert.Contains("LifeSprite3: [image life]", lPlayer.Send("show"));
+        }
+    }
+
+    [Fact]
     public void TimeModeClockRunsDownToTimeOver()
     {
         using (Player lPlayer = new Player())
