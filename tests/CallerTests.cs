@@ -57,11 +57,14 @@ public class CallerTests : IDisposable
         Assert.Equal("Level Completed", Text("game_over_title"));
         GameOverHandler.GetInstance().TextLoaded("Bo");
         Assert.Equal("Spain", GameOverHandler.mGlobalCountryName);
-        GameOverHandler.EGameOverEvents lEvent = 0;
-        GameOverHandler._mHandleGameEvent += aEvent => lEvent = aEvent;
-        GameOverHandler.GetInstance().HandleGameOverDialogEvent(2);
-        Assert.Equal(GameOverHandler.EGameOverEvents.EActionNextLevel, lEvent);
-        Assert.False(GameOverHandler.GetInstance().IsGameOverDialog());
+        for (int i = 1; i <= 3; i++)
+        {
+            GameOverHandler.EGameOverEvents lEvent = 0;
+            GameOverHandler._mHandleGameEvent += aEvent => lEvent = aEvent;
+            GameOverHandler.GetInstance().HandleGameOverDialogEvent(i);
+            Assert.Equal((GameOverHandler.EGameOverEvents)i, lEvent);
+            Assert.False(GameOverHandler.GetInstance().IsGameOverDialog());
+        }
         GameOverHandler.GetInstance().showGameOverDialogWithoutNextLevelButon(1, 9, "Ann");
         Assert.Equal("Game Over", Text("game_over_title"));
         Assert.Null(GameObject.Find("nextLevelGameOverDlg"));
@@ -81,10 +84,14 @@ public class CallerTests : IDisposable
         GamePauseHandler.GetInstance().HandleGamePauseEvents(2);
         Assert.Equal(GamePauseHandler.EGamePauseEvents.EBackKeyClicked, lEvent);
         Assert.NotNull(GameObject.Find("GamePauseDialog"));
-        GamePauseHandler._mHandleGameEvent += aEvent => lEvent = aEvent;
-        GamePauseHandler.GetInstance().HandleGamePauseEvents(3);
-        Assert.Equal(GamePauseHandler.EGamePauseEvents.EResume, lEvent);
-        Assert.Null(GameObject.Find("GamePauseDialog"));
+        for (int i = 3; i <= 4; i++)
+        {
+            GamePauseHandler.GetInstance().showGamePauseDialog();
+            GamePauseHandler._mHandleGameEvent += aEvent => lEvent = aEvent;
+            GamePauseHandler.GetInstance().HandleGamePauseEvents(i);
+            Assert.Equal((GamePauseHandler.EGamePauseEvents)i, lEvent);
+            Assert.Null(GameObject.Find("GamePauseDialog"));
+        }
     }
 
     [Fact]
@@ -179,7 +186,7 @@ public class CallerTests : IDisposable
         Assert.Contains("toast: Hello", lOutput);
         Assert.Contains("open url: market://details?id=com.example.other", lOutput);
         Assert.Contains("open url: https://example.com/page", lOutput);
-        Assert.Contains("email: to", lOutput);
+        Assert.Contains("email: to feedback@gameservices.example", lOutput);
         Assert.Equal(1, lPlugin.getApplicationVersionCode());
         Assert.Null(lPlugin.getInstallerAppName());
     }
@@ -193,6 +200,7 @@ public class CallerTests : IDisposable
         SubmitScoreHandler.mGameCode = "Quiz";
         GameObject.Find("Main Camera").GetComponent<TopScorerFetcher>().RefreshScore();
         EngineHost.RunFrame();
+        GameObject.Find("Main Camera").GetComponent<TopScorerFetcher>().TextLoaded("x");
         Assert.Equal(new[] { "Ines", "Cuba", "30" }, new[] { TopScorerFetcher.mGlobaltopScorerName, TopScorerFetcher.mGlobaltopCountryName, TopScorerFetcher.mGlobaltopScore });
     }
 

@@ -28,7 +28,9 @@ public class GameTests
         using (Player lPlayer = new Player())
         {
             lPlayer.Launch(Player.OK, Player.YES, Player.Button(3));
-            Assert.Contains("MultiplyButton:", lPlayer.Send("key Escape", "show"));
+            string lBack = lPlayer.Send("key Escape", "show");
+            Assert.Contains("MultiplyButton:", lBack);
+            Assert.DoesNotContain("InfinityImage:", lBack);
             string lGame = lPlayer.Send(Player.Button(3), Player.Button(12), "show");
             Assert.Contains("TargetText: Solve 10 equations.", lGame);
             Assert.Matches(@"QText1: \d+ \* \d+ = \?", lPlayer.Send(Player.Button(4), "show"));
@@ -53,6 +55,7 @@ public class GameTests
                 Assert.DoesNotContain(-1, new[] { Player.Value(lShow, 1), Player.Value(lShow, 2), Player.Value(lShow, 3) });
                 lPlayer.Catch(true);
             }
+            Assert.Contains("ScoreTextSprite: 06", lPlayer.Send("show"));
         }
     }
 
@@ -87,7 +90,7 @@ public class GameTests
     }
 
     [Fact]
-    public void StreakBonusGivesThreeThenFiveAndFasterMusic()
+    public void StreakBonusAtThreeEightElevenResetByAMissWithFasterMusic()
     {
         using (Player lPlayer = new Player())
         {
@@ -105,6 +108,15 @@ public class GameTests
             Assert.Contains("ScoreTextSprite: 16", lShow);
             Assert.Contains("BonusTextSprite: +5", lShow);
             Assert.Contains("sound: play music-faster", lOut);
+            lPlayer.Catch(true);
+            lPlayer.Catch(true);
+            Assert.Contains("ScoreTextSprite: 18", lPlayer.Send("show"));
+            lPlayer.Catch(true);
+            Assert.Contains("ScoreTextSprite: 22", lPlayer.Send("show"));
+            Assert.Contains("sound: play music-fastest", lPlayer.Catch(false));
+            lOut = lPlayer.Catch(true) + lPlayer.Catch(true) + lPlayer.Catch(true);
+            Assert.Contains("sound: one shot bonus", lOut);
+            Assert.Contains("ScoreTextSprite: 27", lPlayer.Send("show"));
         }
     }
 
@@ -125,7 +137,7 @@ public class GameTests
             Assert.Contains("ad: interstitial shown", lOut);
             Assert.Contains("TitleText: GAME OVER", lOut);
             Assert.Contains("LocalScoreText: Current Score: 1", lOut);
-            Assert.Contains("GlobalScoreText: Name: Bob", lOut);
+            Assert.Contains("GlobalScoreText: Name: Bob | Country: Chile | Global Score: 40", lOut);
             Assert.DoesNotContain("NextButton", lOut);
             Assert.Contains("InfinityImage:", lPlayer.Send("call \"Main Camera\" ButtonClicked 1", "show"));
         }
@@ -136,16 +148,17 @@ public class GameTests
     {
         using (Player lPlayer = new Player())
         {
+            File.WriteAllText(lPlayer.mPrefs, "TargetQuestions=4\n");
             lPlayer.StartGame(1, 12);
             lPlayer.Send(Player.Button(4));
             string lOut = string.Empty;
-            for (int i = 0; i < 10; i++)
+            for (int i = 0; i < 4; i++)
             {
                 lOut += lPlayer.Catch(true);
             }
             Assert.Contains("sound: one shot completed", lOut);
             Assert.Contains("TitleText: COMPLETED", lPlayer.Send("wait 2", "show"));
-            Assert.Contains("TargetText: Solve 12 equations.", lPlayer.Send(Player.Button(2), "show"));
+            Assert.Contains("TargetText: Solve 5 equations.", lPlayer.Send(Player.Button(2), "show"));
         }
     }
 
@@ -166,6 +179,8 @@ public class GameTests
             Assert.Contains("LifeSprite3: [image life, faded]", lPlayer.Send("show"));
             lPlayer.Catch(true);
             Assert.Contains("LifeSprite3: [image life]", lPlayer.Send("show"));
+            Assert.DoesNotContain("game-over", lPlayer.Catch(false) + lPlayer.Catch(false));
+            Assert.Contains("sound: one shot game-over", lPlayer.Catch(false));
         }
     }
 
@@ -179,7 +194,9 @@ public class GameTests
             lPlayer.Catch(true);
             Assert.Matches(@"TimerSprite: 00:00:2\d", lPlayer.Send("show"));
             Assert.Contains("sound: one shot game-over", lPlayer.Send("wait 30"));
-            Assert.Contains("TitleText: TIME OVER", lPlayer.Send("wait 2", "show"));
+            string lResults = lPlayer.Send("wait 2", "show");
+            Assert.Contains("TitleText: TIME OVER", lResults);
+            Assert.Contains("LocalScoreText: Current Points: 1 | Total Points: 4 | Total Time: 00:00:30", lResults);
         }
     }
 
@@ -216,24 +233,37 @@ public class GameTests
             Assert.Contains("TitleText: GAME PAUSE", lPause);
             Assert.Contains("TargetLocalScoreText: Current Score: 1", lPause);
             Assert.DoesNotContain("TitleText:", lPlayer.Send(Player.Button(5), "show"));
+            lPlayer.Catch(true);
+            Assert.Contains("ScoreTextSprite: 02", lPlayer.Send("show"));
             lPlayer.Send("key Escape");
             Assert.Contains("ScoreTextSprite: 00", lPlayer.Send(Player.Button(3), "show"));
+            lPlayer.Catch(true);
+            Assert.Contains("ScoreTextSprite: 01", lPlayer.Send("show"));
             lPlayer.Send("key Escape", "wait 1");
             Assert.Contains("InfinityImage:", lPlayer.Send("key Escape", "show"));
         }
     }
 
     [Fact]
-    public void BestScoreIsKeptAndCelebrated()
+    public void BestScoreIsKeptPerModeAndCelebrated()
     {
         using (Player lPlayer = new Player())
         {
-            File.WriteAllText(lPlayer.mPrefs, "InfinityScore=2\n");
+            File.WriteAllText(lPlayer.mPrefs, "InfinityScore=2\nTimeScore=9\n");
             lPlayer.StartGame(1, 11);
             string lOut = lPlayer.Catch(true) + lPlayer.Catch(true) + lPlayer.Catch(true) + lPlayer.Send("show");
             Assert.Contains("BestScoreSprite: NEW BEST SCORE", lOut);
             Assert.Contains("sound: one shot best-score", lOut);
             Assert.Contains("Best Score: 6", lPlayer.Send("key Escape", "show"));
+            lPlayer.StartGame(1, 12);
+            lPlayer.Send(Player.Button(4));
+            lPlayer.Catch(true);
+            lPlayer.Catch(true);
+            Assert.Contains("TargetText: Total Score: 2 | Best Score: 2", lPlayer.Send("key Escape", "show"));
+            lPlayer.StartGame(1, 13);
+            lPlayer.Send(Player.Button(4));
+            lPlayer.Catch(true);
+            Assert.Contains("TargetText: Current Score: 1 | Best Score: 9", lPlayer.Send("key Escape", "show"));
         }
     }
 
@@ -291,6 +321,9 @@ public class GameTests
             lPlayer.Send("call RateUsCanvas HandleRateUsDialog 7");
             Assert.DoesNotContain("TAP SMILEY", lPlayer.Launch(Player.YES, "show"));
             lPlayer.Launch(Player.YES);
+            Assert.DoesNotContain("TAP SMILEY", lPlayer.Send("key Escape", "show"));
+            lPlayer.Launch(Player.YES);
+            lPlayer.Launch(Player.YES);
             Assert.Contains("email: to", lPlayer.Send("call RateUsCanvas HandleRateUsDialog 2"));
             lPlayer.Launch(Player.YES);
             Assert.DoesNotContain("TAP SMILEY", lPlayer.Launch(Player.YES, "show"));
@@ -305,6 +338,8 @@ public class GameTests
             lPlayer.Launch(Player.OK, Player.YES);
             lPlayer.Launch(Player.YES);
             Assert.Contains("open url: market://details?id=com.example.mathgame", lPlayer.Send("call RateUsCanvas HandleRateUsDialog 4"));
+            lPlayer.Launch(Player.YES);
+            Assert.DoesNotContain("TAP SMILEY", lPlayer.Launch(Player.YES, "show"));
         }
     }
 
@@ -337,7 +372,9 @@ public class GameTests
             string lExit = lPlayer.Send("key Escape", "show");
             Assert.Contains("sound: stop", lExit);
             Assert.Contains("EntryExitQuestionText: Do you want to exit?", lExit);
-            Assert.Contains("sound: play music-normal", lPlayer.Send(Player.NO));
+            string lNo = lPlayer.Send(Player.NO);
+            Assert.Contains("sound: play music-normal", lNo);
+            Assert.Contains("ad: banner shown", lNo);
             lPlayer.Send("key Escape");
             Assert.Contains("app: quit", lPlayer.Send(Player.YES));
         }
@@ -363,6 +400,7 @@ public class GameTests
         using (Player lPlayer = new Player())
         {
             string lOut = lPlayer.StartGame(1, 11, false) + lPlayer.Catch(true) + lPlayer.Catch(false);
+            lOut += lPlayer.Launch("key Escape", "wait 1", Player.NO);
             Assert.DoesNotContain("sound:", lOut);
         }
     }
