@@ -503,13 +503,15 @@ public class GamePlayHandler : MonoBehaviour
 		Collider2D[] aCollider = Physics2D.OverlapPointAll(aTouchPos);
 		Collider2D aHit = null;
 	               	
-		// The last hit collider wins. Character 11 of "GameObject_N" is N, the sum number.
-		// Substring throws on any hit whose name is shorter than 12 characters.
+		// Only a sum's hit counts, the last one wins. Character 11 of "GameObject_N" is N, the sum number.
 		for(int i = 0 ; i < aCollider.Length ; i++)
 		{
 			aHit = aCollider[i];			
-			aGameObjName = aHit.transform.gameObject.name.ToString();
-			aBoxNo = int.Parse(aGameObjName.Substring(11,1));
+			if(aHit.transform.gameObject.name.StartsWith("GameObject_"))
+			{
+				aGameObjName = aHit.transform.gameObject.name.ToString();
+				aBoxNo = int.Parse(aGameObjName.Substring(11,1));
+			}
 		}
 		
 		if(aGameObjName.Equals("GameObject_1") || aGameObjName.Equals("GameObject_2") || aGameObjName.Equals("GameObject_3"))
@@ -1170,8 +1172,8 @@ public class GamePlayHandler : MonoBehaviour
 		GameObject.Find("Main Camera").GetComponent<TopScorerFetcher>().RefreshScore();
 		
 		mIsGameEventCalled = false;	
-		// The handler is added on every game over. mIsGameEventCalled and mAdsOverlayHandler keep
-		// it acting once per game.
+		// Removed first, so the handler is added once however many games end.
+		AnimationEventHandler._AnimationEventSecond -= GameOverAndPassEvent;
 		AnimationEventHandler._AnimationEventSecond += GameOverAndPassEvent;
 	}
 	
@@ -1198,6 +1200,7 @@ public class GamePlayHandler : MonoBehaviour
 			
 			mGamePassOverAnim.SetActive(false);
 			
+			RequestElnonorAdsFull._mClosedAd -= HandleAddClose;
 			RequestElnonorAdsFull._mClosedAd += HandleAddClose;
 			RequestElnonorAdsFull.GetInstance().ShowInterstitial();
 			

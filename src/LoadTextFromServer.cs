@@ -3,7 +3,8 @@ using System.Collections;
 
 /// <summary>
 /// Fetches a text by WWW on a coroutine of the caller's behaviour and raises both events with the
-/// reply; a failed request is reported as a text containing "Exception".
+/// reply; a failed request is reported as the bare word "Exception", without the error's digits
+/// (PaidFileHandler reads any "3" in a reply as blocked).
 /// </summary>
 public class LoadTextFromServer
 {
@@ -28,7 +29,7 @@ public class LoadTextFromServer
     {
         WWW lWww = new WWW(aUrl);
         yield return lWww;
-        string lText = string.IsNullOrEmpty(lWww.error) ? lWww.text : "Exception: " + lWww.error;
+        string lText = string.IsNullOrEmpty(lWww.error) ? lWww.text : "Exception";
         if (_mTextLoaderEvent != null)
         {
             _mTextLoaderEvent(lText);

@@ -193,6 +193,9 @@ public class MainMenuHandler : MonoBehaviour
             case EntryExitDialogHandler.EEntryExitEvent.EShowingDlg:
                 RequestElnonorAdsFull.GetInstance().HideBannerAd();
                 break;
+            case EntryExitDialogHandler.EEntryExitEvent.EAdsClicked:
+                GameObject.FindGameObjectWithTag("textureloadertag").GetComponent<TextureLoader>().OpenUrlOnClick();
+                break;
         }
     }
 
@@ -237,13 +240,14 @@ public class MainMenuHandler : MonoBehaviour
     }
 
     /// <summary>
-    /// Music stops before the exit dialog shows; a No answer restarts it. The handler is added on
-    /// every call, so repeated exits stack subscriptions.
+    /// Music stops before the exit dialog shows; a No answer restarts it. The handler is removed
+    /// before it is added, so repeated exits answer once.
     /// </summary>
     IEnumerator HandleEscapeKey()
     {
         yield return new WaitForSeconds(0.3f);
         GameObject.Find("AudioSourceBackgroundMusic").GetComponent<BackgroundMusicHandler>().StopBackgroundMusic();
+        EntryExitDialogHandler._OnExitButtonClickEvent -= HandleExitDialogsEvents;
         EntryExitDialogHandler._OnExitButtonClickEvent += HandleExitDialogsEvents;
         EntryExitDialogHandler.mGameObjectStatic.GetComponent<EntryExitDialogHandler>().ShowExitDialog();
 

@@ -26,6 +26,7 @@ public class ScoreModuleHandler : MonoBehaviour {
     }
 
     public void showScoreScreen(string aGameCode) {
+        StopAllCoroutines();
         mCounterForFlag = 1;
         LoadTextFromServer lLoader = new LoadTextFromServer();
         lLoader._mTextLoaderEvent += new LoadTextFromServer.TextureLoaderDelegate(TextLoaded);
@@ -41,6 +42,11 @@ public class ScoreModuleHandler : MonoBehaviour {
         }
         try {
             aText = aText.Replace("<br/>", "#");
+            for (int i = 1; i <= 10; i++) {
+                GameObject lRow = GameObject.Find("ScoreBoardPlayer" + i.ToString());
+                lRow.GetComponentsInChildren<Text>()[0].text = lRow.GetComponentsInChildren<Text>()[1].text = "";
+                lRow.GetComponentsInChildren<Image>()[1].sprite = null;
+            }
             if (aText.Length >= 30) {
                 int lCounter = 0;
                 string[] lArray = aText.Split('#');

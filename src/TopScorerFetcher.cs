@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// On Main Camera: fetches the best score stored for SubmitScoreHandler.mGameCode into the static
-/// fields; a reply without all three fields (none stored, or a failure) leaves them as they were.
+/// fields; a reply without all three fields (none stored, or a failure) empties them.
 /// </summary>
 public class TopScorerFetcher : MonoBehaviour
 {
@@ -25,11 +25,12 @@ public class TopScorerFetcher : MonoBehaviour
     public void TextLoaded(string aText)
     {
         string[] lItems = aText.Replace("<br/>", "#").Split('#');
-        if (lItems.Length >= 3)
+        if (lItems.Length < 3)
         {
-            mGlobaltopScorerName = lItems[0];
-            mGlobaltopCountryName = lItems[1];
-            mGlobaltopScore = lItems[2];
+            lItems = new string[] { "", "", "" };
         }
+        mGlobaltopScorerName = lItems[0];
+        mGlobaltopCountryName = lItems[1];
+        mGlobaltopScore = lItems[2];
     }
 }

@@ -192,19 +192,6 @@ public class CallerTests : IDisposable
     }
 
     [Fact]
-    public void TopScorerIsTheBestForTheGameCode()
-    {
-        mPlayer.Submit("Hugo", "Peru", 8, "Quiz");
-        mPlayer.Submit("Ines", "Cuba", 30, "Quiz");
-        Load("Game_Play_Scene");
-        SubmitScoreHandler.mGameCode = "Quiz";
-        GameObject.Find("Main Camera").GetComponent<TopScorerFetcher>().RefreshScore();
-        EngineHost.RunFrame();
-        GameObject.Find("Main Camera").GetComponent<TopScorerFetcher>().TextLoaded("x");
-        Assert.Equal(new[] { "Ines", "Cuba", "30" }, new[] { TopScorerFetcher.mGlobaltopScorerName, TopScorerFetcher.mGlobaltopCountryName, TopScorerFetcher.mGlobaltopScore });
-    }
-
-    [Fact]
     public void HouseAdvertLoadsAndItsClickOpensThePromotedApp()
     {
         TextureLoader lLoader = GameObject.FindGameObjectWithTag("textureloadertag").GetComponent<TextureLoader>();

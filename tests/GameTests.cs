@@ -65,6 +65,7 @@ public class GameTests
         using (Player lPlayer = new Player())
         {
             lPlayer.StartGame(1, 11);
+            Assert.DoesNotContain("Exception", lPlayer.Send("touch MovingSprite_0", "release"));
             Assert.Contains("HelpSprite: Now you are ready to play", lPlayer.Catch(true) + lPlayer.Send("show"));
             lPlayer.Catch(true);
             Assert.Contains("ScoreTextSprite: 02", lPlayer.Send("show"));
@@ -140,6 +141,10 @@ public class GameTests
             Assert.Contains("GlobalScoreText: Name: Bob | Country: Chile | Global Score: 40", lOut);
             Assert.DoesNotContain("NextButton", lOut);
             Assert.Contains("InfinityImage:", lPlayer.Send("call \"Main Camera\" ButtonClicked 1", "show"));
+            lPlayer.Send(Player.Button(13), Player.Button(4));
+            lPlayer.Catch(true);
+            lPlayer.Send("wait 31");
+            Assert.Contains("GlobalScoreText: Name:  | Country:  | Global Score: ", lPlayer.Send("wait 2", "show"));
         }
     }
 
@@ -201,7 +206,7 @@ public class GameTests
     }
 
     [Fact]
-    public void TimeGoalsGrowFromFourToElevenThenBySixteen()
+    public void TimeGoalsGrowFromFourToElevenThenBySixteenGameAfterGame()
     {
         using (Player lPlayer = new Player())
         {
@@ -219,6 +224,9 @@ public class GameTests
             }
             lPlayer.Send("wait 2");
             Assert.Contains("TargetText: Get 27 points in 01 minute and 30 seconds.", lPlayer.Send(Player.Button(2), "show"));
+            string lThird = lPlayer.Send(Player.Button(4), "wait 91", "wait 2", "show");
+            Assert.Contains("ad: interstitial shown", lThird);
+            Assert.Contains("TitleText: TIME OVER", lThird);
         }
     }
 
@@ -294,6 +302,7 @@ public class GameTests
         {
             lPlayer.Submit("Cy", "Peru", 50, "Math_Game_Time_Mode");
             lPlayer.Submit("Di", "United_States", 20, "Math_Game_Time_Mode");
+            lPlayer.Submit("Gus", "Japan", 10, "Math_Game_Time_Mode");
             lPlayer.Submit("Esteban", "Uruguay", 7, "Math_Game_Target_Mode");
             lPlayer.Submit("Fernanda", "Paraguay", 3, "Math_Game_Target_Mode");
             lPlayer.Launch(Player.OK, Player.NO, Player.Button(9), "wait 1");
@@ -301,12 +310,16 @@ public class GameTests
             Assert.Contains("PlayerName1: Cy 50", lBoard);
             Assert.Contains("PlayerCountry2: United States", lBoard);
             Assert.Contains("PlayerFlag2: [image United_States]", lBoard);
-            Assert.Contains("PlayerName1: Esteban 7", lPlayer.Send("call LeaderBoardDlg ButtonHandler 2", "wait 1", "show"));
+            lBoard = lPlayer.Send("call LeaderBoardDlg ButtonHandler 3", "call LeaderBoardDlg ButtonHandler 2", "wait 1", "show");
+            Assert.Contains("PlayerName1: Esteban 7", lBoard);
+            Assert.Contains("PlayerFlag1: [image Uruguay]", lBoard);
+            Assert.DoesNotContain("Japan", lBoard);
         }
         using (Player lPlayer = new Player(false))
         {
-            string lOut = lPlayer.Launch(Player.OK, Player.NO, Player.Button(9), "show");
+            string lOut = lPlayer.Launch(Player.OK, Player.NO, Player.Button(9), "show", "call PaidFileHandler IsFilePaid");
             Assert.Contains("toast: Unable to establish connection. Try again!!!", lOut);
+            Assert.Contains("=> False", lOut);
             Assert.DoesNotContain("ScoreBoardPlayer1", lOut);
         }
     }
@@ -376,7 +389,10 @@ public class GameTests
             Assert.Contains("sound: play music-normal", lNo);
             Assert.Contains("ad: banner shown", lNo);
             lPlayer.Send("key Escape");
-            Assert.Contains("app: quit", lPlayer.Send(Player.YES));
+            Assert.Single(Regex.Matches(lPlayer.Send(Player.NO), "sound: play music-normal"));
+            lPlayer.Send("key Escape");
+            Assert.Contains("open url: market://details?id=com.example.promoted", lPlayer.Send("call EntryExitDialogCanvas HandleEntryExitDialog 3"));
+            Assert.Single(Regex.Matches(lPlayer.Send(Player.YES), "app: quit"));
         }
     }
 

@@ -25,12 +25,13 @@ public sealed class Player : IDisposable
     private Process mHost;
 
     /// <summary>
-    /// With aServer false, GAME_SERVER names a port where nothing answers.
+    /// With aServer false, GAME_SERVER names port 3, where nothing answers: the 3 must not reach the
+    /// paid check as a reply.
     /// </summary>
     public Player(bool aServer = true)
     {
         File.Delete(mPrefs);
-        mServerUrl = FreeUrl();
+        mServerUrl = aServer ? FreeUrl() : "http://127.0.0.1:3";
         if (aServer)
         {
             mServer = Start("GameServer.dll " + mServerUrl.Split(':')[2]);

@@ -174,6 +174,10 @@ public static class Program
         foreach (MonoBehaviour lBehaviour in aObject.GetComponents<MonoBehaviour>())
         {
             MethodInfo lMethod = lBehaviour.GetType().GetMethods().FirstOrDefault(lMethodInfo => lMethodInfo.Name == aMethod && lMethodInfo.GetParameters().Length == aArgs.Length);
+            if (lMethod != null && lBehaviour is PaidFileHandler && aMethod != "IsFilePaid")
+            {
+                throw new ArgumentException(aMethod + " handles the paid check's server reply, it is not a button: only IsFilePaid may be called");
+            }
             if (lMethod != null)
             {
                 object[] lValues = lMethod.GetParameters().Select((lParameter, i) => lParameter.ParameterType.IsEnum ? Enum.Parse(lParameter.ParameterType, aArgs[i], true) : Convert.ChangeType(aArgs[i], lParameter.ParameterType, System.Globalization.CultureInfo.InvariantCulture)).ToArray();

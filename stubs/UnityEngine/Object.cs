@@ -380,9 +380,9 @@ namespace UnityEngine
             EngineHost.mCoroutines.RemoveAll(lCoroutine => lCoroutine.mRoot == aRoutine);
         }
 
-        public void StopCoroutine(Coroutine aRoutine)
+        public void StopAllCoroutines()
         {
-            EngineHost.mCoroutines.Remove(aRoutine);
+            EngineHost.mCoroutines.RemoveAll(lCoroutine => lCoroutine.mOwner == this);
         }
     }
 
