@@ -28,6 +28,7 @@ public class GameOverHandler : MonoBehaviour
     public static int mLevelNo = 4;
 
     private bool mIsLevelCompleted;
+    private GameObject mNextLevelButton;
 
 
     // Use this for initialization
@@ -36,6 +37,7 @@ public class GameOverHandler : MonoBehaviour
         // Static reference taken before the dialog is hidden, because GameObject.Find cannot find
         // inactive objects later.
         mGameOverDialog = GameObject.Find("GameOverDialog");
+        mNextLevelButton = GameObject.Find("nextLevelGameOverDlg");
         mGameOverDialog.SetActive(false);
     }
 
@@ -70,6 +72,7 @@ public class GameOverHandler : MonoBehaviour
         }
 
         mGameOverDialog.SetActive(true);
+        mNextLevelButton.SetActive(true);
 
         // A new loader and subscription per call; the online top score fills in later through
         // TextLoaded while local scores show at once.
@@ -104,9 +107,7 @@ public class GameOverHandler : MonoBehaviour
         GameObject.Find("local_top_score").GetComponent<Text>().text = LanguageLoader.get_translation_by_key("Best_Score") + " : " + aLocalTopScore;
         GameObject.Find("local_current_score").GetComponent<Text>().text = LanguageLoader.get_translation_by_key("CurrentScore") + " : " + aCurrentLocalScore;
         GameObject.Find("game_over_title").GetComponent<Text>().text = LanguageLoader.get_translation_by_key("game_over");
-        // Once hidden, GameObject.Find cannot reach this button, so the other dialog variant does
-        // not show it again.
-        GameObject.Find("nextLevelGameOverDlg").SetActive(false);
+        mNextLevelButton.SetActive(false);
     }
 
     /// <summary>

@@ -62,7 +62,9 @@ public class GamePauseHandler : MonoBehaviour
             lTexture = Resources.Load("ElnonorAdsDialog/promo3", typeof(Texture2D)) as Texture2D;
         }
         lImage.sprite = Sprite.Create(lTexture, new Rect(0, 0, lTexture.width, lTexture.height), new Vector2(0.5f, 0.5f));
-        // Added on every pause, so repeated pauses stack TextureLoaded handlers on the loader.
+        // Removed before it is added, and when the dialog hides, so one TextureLoaded runs per load
+        // while the dialog shows.
+        lLoader.mTextureLoadEvent -= TextureLoaded;
         lLoader.mTextureLoadEvent += TextureLoaded;
     }
 
@@ -101,6 +103,7 @@ public class GamePauseHandler : MonoBehaviour
                 GameObject lObject2 = GameObject.FindGameObjectWithTag("textureloadertag");
                 TextureLoader lLoader2 = lObject2.GetComponent<TextureLoader>();
                 lLoader2.reloadTexture();
+                lLoader2.mTextureLoadEvent -= TextureLoaded;
                 mGamePauseOject.SetActive(false);
                 _mHandleGameEvent(EGamePauseEvents.EResume);
                 _mHandleGameEvent = null;
@@ -109,6 +112,7 @@ public class GamePauseHandler : MonoBehaviour
                 GameObject lObject3 = GameObject.FindGameObjectWithTag("textureloadertag");
                 TextureLoader lLoader3 = lObject3.GetComponent<TextureLoader>();
                 lLoader3.reloadTexture();
+                lLoader3.mTextureLoadEvent -= TextureLoaded;
                 mGamePauseOject.SetActive(false);
                 _mHandleGameEvent(EGamePauseEvents.EPlayAgain);
                 _mHandleGameEvent = null;

@@ -44,57 +44,6 @@ public class CallerTests : IDisposable
     }
 
     [Fact]
-    public void GameOverDialogShowsScoresAndHandsButtonsToTheCaller()
-    {
-        mPlayer.Submit("Gina", "Spain", 12, string.Empty);
-        Load("Game_Play_Scene");
-        GameOverHandler.GetInstance().showGameOverDialog(5, 9, "Ann");
-        EngineHost.Wait(0.2f);
-        Assert.Equal("Name : Ann", Text("local_top_score_name"));
-        Assert.Equal("Best Score : 9", Text("local_top_score"));
-        Assert.Equal("Current Score : 5", Text("local_current_score"));
-        Assert.Equal("Name : Gina", Text("global_top_score_name"));
-        Assert.Equal("Level Completed", Text("game_over_title"));
-        GameOverHandler.GetInstance().TextLoaded("Bo");
-        Assert.Equal("Spain", GameOverHandler.mGlobalCountryName);
-        for (int i = 1; i <= 3; i++)
-        {
-            GameOverHandler.EGameOverEvents lEvent = 0;
-            GameOverHandler._mHandleGameEvent += aEvent => lEvent = aEvent;
-            GameOverHandler.GetInstance().HandleGameOverDialogEvent(i);
-            Assert.Equal((GameOverHandler.EGameOverEvents)i, lEvent);
-            Assert.False(GameOverHandler.GetInstance().IsGameOverDialog());
-        }
-        GameOverHandler.GetInstance().showGameOverDialogWithoutNextLevelButon(1, 9, "Ann");
-        Assert.Equal("Game Over", Text("game_over_title"));
-        Assert.Null(GameObject.Find("nextLevelGameOverDlg"));
-    }
-
-    [Fact]
-    public void GamePauseDialogShowsAdvertAndHandsButtonsToTheCaller()
-    {
-        Load("Game_Play_Scene");
-        GamePauseHandler.GetInstance().showGamePauseDialog();
-        Assert.Equal("Game Paused", Text("game_pause_title"));
-        Assert.Equal("house_ad", GameObject.Find("advertisement").GetComponent<Image>().sprite.name);
-        GamePauseHandler.GetInstance().HandleGamePauseEvents(1);
-        Assert.Contains("open url: market://details?id=com.example.promoted", mOutput.ToString());
-        GamePauseHandler.EGamePauseEvents lEvent = 0;
-        GamePauseHandler._mHandleGameEvent += aEvent => lEvent = aEvent;
-        GamePauseHandler.GetInstance().HandleGamePauseEvents(2);
-        Assert.Equal(GamePauseHandler.EGamePauseEvents.EBackKeyClicked, lEvent);
-        Assert.NotNull(GameObject.Find("GamePauseDialog"));
-        for (int i = 3; i <= 4; i++)
-        {
-            GamePauseHandler.GetInstance().showGamePauseDialog();
-            GamePauseHandler._mHandleGameEvent += aEvent => lEvent = aEvent;
-            GamePauseHandler.GetInstance().HandleGamePauseEvents(i);
-            Assert.Equal((GamePauseHandler.EGamePauseEvents)i, lEvent);
-            Assert.Null(GameObject.Find("GamePauseDialog"));
-        }
-    }
-
-    [Fact]
     public void PaidFileChecksAtStartLeaveTheGameUnpaid()
     {
         Assert.False(PaidFileHandler.mIsFileIsBlocked);
@@ -119,59 +68,11 @@ public class CallerTests : IDisposable
     }
 
     [Fact]
-    public void XmlParserGivesLeafNamesAndTextsOrFails()
-    {
-        ArrayList lTags = null;
-        ArrayList lValues = null;
-        int lFailures = 0;
-        XmlParser lParser = XmlParser.GetInstanceForXmlLocalization();
-        lParser.mParsingEvent += (aTags, aValues) => { lTags = aTags; lValues = aValues; };
-        lParser.mParsingFailed += () => lFailures++;
-        lParser.startParsingFromData("<r><a>1</a><b><c>2</c></b></r>");
-        Assert.Equal(new ArrayList { "a", "c" }, lTags);
-        Assert.Equal(new ArrayList { "1", "2" }, lValues);
-        lParser.startParsingFromData("<r><a>");
-        Assert.Equal(1, lFailures);
-
-        XmlParser lUrlParser = XmlParser.GetInstance();
-        lUrlParser.mParsingEvent += (aTags, aValues) => lTags = aTags;
-        lUrlParser.mParsingFailed += () => lFailures++;
-        lUrlParser.startParsing("http://www.gameservices.example/missing.xml");
-        Assert.Equal(2, lFailures);
-        using (HttpListener lServer = new HttpListener())
-        {
-            string lUrl = Player.FreeUrl() + "/";
-            lServer.Prefixes.Add(lUrl);
-            lServer.Start();
-            Environment.SetEnvironmentVariable("GAME_SERVER", lUrl);
-            lServer.BeginGetContext(aResult =>
-            {
-                HttpListenerResponse lResponse = lServer.EndGetContext(aResult).Response;
-                lResponse.OutputStream.Write(Encoding.UTF8.GetBytes("<r><d>4</d></r>"));
-                lResponse.Close();
-            }, null);
-            lUrlParser.startParsing("http://www.gameservices.example/sheet.xml");
-        }
-        Assert.Equal(new ArrayList { "d" }, lTags);
-    }
-
-    [Fact]
     public void LanguageLoaderTranslatesOrFallsBack()
     {
         Assert.Equal("Best Score", LanguageLoader.get_translation_by_key("Best_Score"));
         Assert.Equal("Later", LanguageLoader.get_translation_by_key("unknown", "Later"));
         Assert.Equal("unknown", LanguageLoader.get_translation_by_key("unknown"));
-    }
-
-    [Fact]
-    public void ShareCarriesGameNameAndPackageAndOnlyOwnPackageIsInstalled()
-    {
-        ElnonorUtilityAndroid.ShareApUrl(GameObject.Find("Main Camera").GetComponent<MainMenuHandler>());
-        EngineHost.RunFrame();
-        Assert.Contains("android.intent.extra.TEXT=Hi! sharing you awesome game Math Game. https://market://details?id=com.example.mathgame", mOutput.ToString());
-        Assert.Equal("com.example.mathgame", ElnonorUtilityAndroid.GetPackageName());
-        Assert.True(ElnonorUtilityAndroid.IsPackageInstalled("com.example.mathgame"));
-        Assert.False(ElnonorUtilityAndroid.IsPackageInstalled("com.example.other"));
     }
 
     [Fact]

@@ -364,7 +364,7 @@ public class GameTests
             lPlayer.Launch(Player.OK, Player.YES);
             Assert.Contains("open url: market://details?id=com.example.mathgame", lPlayer.Send(Player.Button(5)));
             Assert.Contains("open url: https://www.facebook.com/valtano/", lPlayer.Send(Player.Button(7)));
-            Assert.Contains("intent: android.intent.action.SEND type=text/plain", lPlayer.Send(Player.Button(8)));
+            Assert.Contains("android.intent.extra.TEXT=Hi! sharing you awesome game Math Game. https://market://details?id=com.example.mathgame", lPlayer.Send(Player.Button(8)));
             Assert.Contains("HelpText:", lPlayer.Send(Player.Button(10), "show"));
             string lOff = lPlayer.Send(Player.OK, Player.Button(6), "show");
             Assert.Contains("sound: stop", lOff);
@@ -418,6 +418,70 @@ public class GameTests
             string lOut = lPlayer.StartGame(1, 11, false) + lPlayer.Catch(true) + lPlayer.Catch(false);
             lOut += lPlayer.Launch("key Escape", "wait 1", Player.NO);
             Assert.DoesNotContain("sound:", lOut);
+        }
+    }
+
+    [Fact]
+    public void CallersGameOverDialogShowsScoresAndGlobalTopAndHandsOnItsButtons()
+    {
+        using (Player lPlayer = new Player())
+        {
+            lPlayer.Submit("Gina", "Spain", 12, "Math_Game_Inifinity_Mode");
+            lPlayer.StartGame(1, 11);
+            string lWithout = lPlayer.Send("call Caller GameOverWithoutNext 1 4 Ann", "show");
+            Assert.Contains("game_over_title: Game Over", lWithout);
+            Assert.DoesNotContain("nextLevelGameOverDlg", lWithout);
+            Assert.Contains("caller: game over EActionReplay", lPlayer.Send("call GameOverDialog HandleGameOverDialogEvent 3"));
+            string lOver = lPlayer.Send("call Caller GameOver 5 9 Ann", "show");
+            Assert.Contains("local_current_score: Current Score : 5", lOver);
+            Assert.Contains("global_top_score_name: Name : Gina", lOver);
+            Assert.Contains("global_player_country: Country : Spain", lOver);
+            Assert.Contains("nextLevelGameOverDlg: NEXT", lOver);
+        }
+    }
+
+    [Fact]
+    public void CallersPauseDialogShowsAdvertAndHandsOnItsButtons()
+    {
+        using (Player lPlayer = new Player())
+        {
+            lPlayer.StartGame(1, 11);
+            string lPause = lPlayer.Send("call Caller Pause", "show");
+            Assert.Contains("game_pause_title: Game Paused", lPause);
+            Assert.Contains("advertisement: [image house_ad]", lPause);
+            string lOut = lPlayer.Send("call GamePauseDialog HandleGamePauseEvents 3", "wait 1", "call Caller Pause", "call GamePauseDialog HandleGamePauseEvents 4", "wait 1");
+            lOut += lPlayer.Send("call Caller Pause", "call GamePauseDialog HandleGamePauseEvents 2", "wait 1", "show");
+            Assert.Contains("caller: pause EBackKeyClicked", lOut);
+            Assert.Contains("resumeGamePauseDlg: RESUME", lOut);
+            lOut += lPlayer.Send("call GamePauseDialog HandleGamePauseEvents 3", "wait 1");
+            Assert.Contains("caller: pause EResume", lOut);
+            Assert.DoesNotContain("exception:", lOut);
+        }
+    }
+
+    [Fact]
+    public void CallersXmlFromAUrlGivesTagsAndValuesOrFails()
+    {
+        using (Player lPlayer = new Player())
+        {
+            string lFile = Path.GetTempFileName();
+            File.WriteAllText(lFile, "<r><a>1</a><b><c>2</c></b></r>");
+            lPlayer.StartGame(1, 11);
+            string lOut = lPlayer.Send("call Caller ParseXml " + new System.Uri(lFile).AbsoluteUri, "call Caller ParseXml http://www.gameservices.example/missing.xml");
+            File.Delete(lFile);
+            Assert.Contains("caller: xml a = 1\ncaller: xml c = 2\n", lOut);
+            Assert.Contains("caller: xml failed", lOut);
+        }
+    }
+
+    [Fact]
+    public void CallerFindsOnlyItsOwnPackageInstalled()
+    {
+        using (Player lPlayer = new Player())
+        {
+            lPlayer.StartGame(1, 11);
+            Assert.Contains("=> True", lPlayer.Send("call Caller IsPackageInstalled com.example.mathgame"));
+            Assert.Contains("=> False", lPlayer.Send("call Caller IsPackageInstalled com.example.other"));
         }
     }
 }

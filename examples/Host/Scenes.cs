@@ -233,6 +233,8 @@ public static class Scenes
         Button("nextLevelGameOverDlg", lOver, "NEXT");
         Button("replayGameOverDlg", lOver, "REPLAY");
 
+        Obj("Caller").AddComponent<Caller>();
+
         GameObject lPause = Obj("GamePauseDialog");
         lPause.AddComponent<GamePauseHandler>();
         Label("game_pause_title", lPause);

@@ -1,5 +1,5 @@
 // Stands in for the game's web server. It serves the score board (TopTenScore.aspx, SubmitScore.aspx, scores kept
-// in memory per game code), the country flag lookup and its blank flag images, the house advert and its image, and
+// in memory per game code; an empty code asks for all), the country flag lookup and its blank flag images, the house advert and its image, and
 // the paid-file checks, which stand in for a licence and purchase service: always unpaid, ads never blocked.
 using System;
 using System.Collections.Generic;
@@ -114,14 +114,10 @@ internal static class Program
 		}
 	}
 
-	/// <summary>The best aCount scores for aCode, best first, as name, country, score joined by "&lt;br/&gt;".</summary>
+	/// <summary>The best aCount scores for aCode (all codes when it is empty), best first, as name, country, score joined by "&lt;br/&gt;".</summary>
 	private static string TopList(string aCode, int aCount)
 	{
-		List<ScoreEntry> lEntries;
-		if (!mScores.TryGetValue(aCode, out lEntries))
-		{
-			return "";
-		}
+		IEnumerable<ScoreEntry> lEntries = mScores.Where(aPair => aCode == "" || aPair.Key == aCode).SelectMany(aPair => aPair.Value);
 		IEnumerable<string> lFields = lEntries.OrderByDescending(aEntry => aEntry.mScore).Take(aCount)
 			.SelectMany(aEntry => new[] { aEntry.mName, aEntry.mCountry, aEntry.mScore.ToString(CultureInfo.InvariantCulture) });
 		return string.Join("<br/>", lFields);

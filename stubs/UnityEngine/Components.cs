@@ -291,6 +291,11 @@ namespace UnityEngine
             mName = Path.GetFileNameWithoutExtension(aUrl.Split('?')[0]);
             try
             {
+                if (new Uri(aUrl).IsFile)
+                {
+                    bytes = File.ReadAllBytes(new Uri(aUrl).LocalPath);
+                    return;
+                }
                 string lServer = Environment.GetEnvironmentVariable("GAME_SERVER");
                 if (string.IsNullOrEmpty(lServer))
                 {
