@@ -12,13 +12,13 @@ public class LoadImageFromServer
 
     public void LoadImage(string aUrl, MonoBehaviour aBehaviour, Vector2 aSize)
     {
-        aBehaviour.StartCoroutine(Load(aUrl, aSize));
+        aBehaviour.StartCoroutine(Load(aUrl));
     }
 
     /// <summary>
-    /// The texture takes the image's own size; aSize is the size the caller shows it at.
+    /// The texture takes the image's own size, not the size the caller shows it at.
     /// </summary>
-    private IEnumerator Load(string aUrl, Vector2 aSize)
+    private IEnumerator Load(string aUrl)
     {
         WWW lWww = new WWW(aUrl);
         yield return lWww;

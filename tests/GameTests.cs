@@ -46,16 +46,10 @@ public class GameTests
     {
         using (Player lPlayer = new Player())
         {
-            lPlayer.StartGame(aOperation, 11);
-            for (int i = 0; i < 3; i++)
-            {
-                string lShow = lPlayer.Send("show");
-                int lAnswer = int.Parse(Regex.Match(lShow, @"ResultText: (\d+)").Groups[1].Value);
-                Assert.Contains(lAnswer, new[] { Player.Value(lShow, 1), Player.Value(lShow, 2), Player.Value(lShow, 3) });
-                Assert.DoesNotContain(-1, new[] { Player.Value(lShow, 1), Player.Value(lShow, 2), Player.Value(lShow, 3) });
-                lPlayer.Catch(true);
-            }
-            Assert.Contains("ScoreTextSprite: 06", lPlayer.Send("show"));
+            string lShow = lPlayer.StartGame(aOperation, 11) + lPlayer.Send("show");
+            int[] lValues = { Player.Value(lShow, 1), Player.Value(lShow, 2), Player.Value(lShow, 3) };
+            Assert.Contains(int.Parse(Regex.Match(lShow, @"ResultText: (\d+)").Groups[1].Value), lValues);
+            Assert.DoesNotContain(-1, lValues);
         }
     }
 

@@ -21,7 +21,7 @@ public static class Scenes
         {
             lObject.transform.SetParent(aParent.transform);
         }
-        lObject.transform.position = new Vector3(aX, aY, 0);
+        lObject.transform.position = new Vector3(aX, aY);
         return lObject;
     }
 
@@ -257,7 +257,7 @@ public static class Scenes
     private static GameObject BuildMovingSprite()
     {
         GameObject lBox = SpriteObj("MovingSprite", null, "box");
-        lBox.transform.position = new Vector3(0, 5, 0);
+        lBox.transform.position = new Vector3(0, 5);
         lBox.AddComponent<Rigidbody2D>();
         lBox.AddComponent<BoxCollider2D>().size = new Vector2(0.5f, 0.5f);
         GameObject lResult = SpriteObj("result", lBox);

@@ -23,9 +23,6 @@ internal static class Program
 	/// <summary>Stored scores by game code, in the order they came.</summary>
 	private static readonly Dictionary<string, List<ScoreEntry>> mScores = new Dictionary<string, List<ScoreEntry>>();
 
-	/// <summary>How many installed_confirmation hits came in.</summary>
-	private static int mInstalledConfirmations;
-
 	/// <summary>A blank (transparent) 1x1 PNG, served for every image.</summary>
 	private static readonly byte[] mBlankPng =
 	{
@@ -100,7 +97,6 @@ internal static class Program
 		}
 		else if (lPath == "/storyatoz_app_content_v2/promotion/installed_confirmation.php")
 		{
-			mInstalledConfirmations++;
 			WriteText(aResponse, "ok");
 		}
 		else if (lPath == "/adsserver/house_ad.php")

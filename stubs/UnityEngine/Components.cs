@@ -266,19 +266,13 @@ namespace UnityEngine
         {
             Set(aKey, aValue.ToString());
         }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            File.Delete(FilePath);
-        }
     }
 
     /// <summary>
     /// A web request sent to the server that the GAME_SERVER setting names, path and query kept,
     /// so that the game's own hosts are never reached. It is done when made.
     /// </summary>
-    public class WWW : IDisposable
+    public class WWW
     {
         private static readonly HttpClient mClient = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 
@@ -314,11 +308,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isDone
-        {
-            get { return true; }
-        }
-
         public string text
         {
             get { return Encoding.UTF8.GetString(bytes); }
@@ -337,10 +326,6 @@ namespace UnityEngine
         public static string EscapeURL(string aText)
         {
             return WebUtility.UrlEncode(aText);
-        }
-
-        public void Dispose()
-        {
         }
     }
 }

@@ -182,17 +182,13 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// Invokes a script method as Unity does: an exception is logged and the frame goes on; a
-        /// returned enumerator runs as a coroutine.
+        /// Invokes a script method as Unity does: an exception is logged and the frame goes on.
         /// </summary>
         internal static void Run(Component aComponent, MethodInfo aMethod, object[] aArgs)
         {
             try
             {
-                if (aMethod.Invoke(aComponent, aArgs) is IEnumerator lRoutine && aComponent is MonoBehaviour lBehaviour)
-                {
-                    lBehaviour.StartCoroutine(lRoutine);
-                }
+                aMethod.Invoke(aComponent, aArgs);
             }
             catch (TargetInvocationException lException)
             {

@@ -40,11 +40,6 @@ namespace UnityEngine
             return !(aLeft == aRight);
         }
 
-        public static implicit operator bool(Object aObject)
-        {
-            return !IsNull(aObject);
-        }
-
         public override bool Equals(object aOther)
         {
             return aOther == null ? mDestroyed : ReferenceEquals(this, aOther);
@@ -65,15 +60,7 @@ namespace UnityEngine
 
         public static void DestroyImmediate(Object aObject)
         {
-            if (aObject is GameObject lObject)
-            {
-                lObject.Kill();
-            }
-            else if (aObject is Component lComponent)
-            {
-                lComponent.gameObject.mComponents.Remove(lComponent);
-                lComponent.mDestroyed = true;
-            }
+            ((GameObject)aObject).Kill();
         }
 
         public static void DontDestroyOnLoad(Object aObject)
@@ -104,11 +91,6 @@ namespace UnityEngine
         public Transform transform
         {
             get { return mTransform; }
-        }
-
-        public GameObject gameObject
-        {
-            get { return this; }
         }
 
         public bool activeSelf
@@ -316,30 +298,9 @@ namespace UnityEngine
             get { return mGameObject.transform; }
         }
 
-        public override string name
-        {
-            get { return mGameObject.name; }
-            set { mGameObject.name = value; }
-        }
-
-        public string tag
-        {
-            get { return mGameObject.tag; }
-        }
-
         public T GetComponent<T>()
         {
             return mGameObject.GetComponent<T>();
-        }
-
-        public T GetComponentInChildren<T>()
-        {
-            return mGameObject.GetComponentInChildren<T>();
-        }
-
-        public T[] GetComponentsInChildren<T>()
-        {
-            return mGameObject.GetComponentsInChildren<T>();
         }
 
         public void SendMessage(string aMethodName, object aValue = null)
@@ -396,7 +357,6 @@ namespace UnityEngine
         public Transform parent
         {
             get { return mParent; }
-            set { SetParent(value); }
         }
 
         public Transform root
@@ -455,23 +415,20 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// A running coroutine: a stack of enumerators and what the top one waits for.
+    /// A running coroutine: its enumerator and what it waits for.
     /// </summary>
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour mOwner;
         internal readonly IEnumerator mRoot;
-        private readonly Stack<IEnumerator> mStack = new Stack<IEnumerator>();
         internal object mWait;
         internal double mResumeTime;
         internal int mResumeFrame;
-        internal bool mDone;
 
         internal Coroutine(MonoBehaviour aOwner, IEnumerator aRoutine)
         {
             mOwner = aOwner;
             mRoot = aRoutine;
-            mStack.Push(aRoutine);
         }
 
         /// <summary>
@@ -487,55 +444,30 @@ namespace UnityEngine
             {
                 return false;
             }
-            if (mWait is WaitForSeconds)
-            {
-                return EngineHost.mTime >= mResumeTime - 1e-6;
-            }
-            return !(mWait is Coroutine lOther) || lOther.mDone;
+            return !(mWait is WaitForSeconds) || EngineHost.mTime >= mResumeTime - 1e-6;
         }
 
         internal void Step()
         {
             try
             {
-                while (true)
+                if (!mRoot.MoveNext())
                 {
-                    IEnumerator lTop = mStack.Peek();
-                    if (!lTop.MoveNext())
-                    {
-                        mStack.Pop();
-                        if (mStack.Count == 0)
-                        {
-                            Finish();
-                            return;
-                        }
-                        continue;
-                    }
-                    if (lTop.Current is IEnumerator lNested)
-                    {
-                        mStack.Push(lNested);
-                        continue;
-                    }
-                    mWait = lTop.Current;
-                    mResumeFrame = EngineHost.mFrame + 1;
-                    if (mWait is WaitForSeconds lSeconds)
-                    {
-                        mResumeTime = EngineHost.mTime + lSeconds.mSeconds;
-                    }
+                    EngineHost.mCoroutines.Remove(this);
                     return;
+                }
+                mWait = mRoot.Current;
+                mResumeFrame = EngineHost.mFrame + 1;
+                if (mWait is WaitForSeconds lSeconds)
+                {
+                    mResumeTime = EngineHost.mTime + lSeconds.mSeconds;
                 }
             }
             catch (Exception lException)
             {
                 EngineHost.Report(lException, mOwner.GetType().Name + " coroutine");
-                Finish();
+                EngineHost.mCoroutines.Remove(this);
             }
-        }
-
-        private void Finish()
-        {
-            mDone = true;
-            EngineHost.mCoroutines.Remove(this);
         }
     }
 }

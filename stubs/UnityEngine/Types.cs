@@ -17,7 +17,7 @@ namespace UnityEngine
 
         public static implicit operator Vector3(Vector2 aVector)
         {
-            return new Vector3(aVector.x, aVector.y, 0);
+            return new Vector3(aVector.x, aVector.y);
         }
 
         public static implicit operator Vector2(Vector3 aVector)
@@ -26,43 +26,38 @@ namespace UnityEngine
         }
     }
 
+    /// <summary>
+    /// The depth is not kept: nothing reads it.
+    /// </summary>
     public struct Vector3
     {
         public float x;
         public float y;
-        public float z;
 
-        public static readonly Vector3 zero = new Vector3(0, 0, 0);
+        public static readonly Vector3 zero = new Vector3(0, 0);
 
-        public Vector3(float aX, float aY, float aZ = 0)
+        public Vector3(float aX, float aY)
         {
             x = aX;
             y = aY;
-            z = aZ;
         }
     }
 
+    /// <summary>
+    /// Nothing reads a sprite's rectangle, so none of it is kept.
+    /// </summary>
     public struct Rect
     {
-        public float x;
-        public float y;
-        public float width;
-        public float height;
-
         public Rect(float aX, float aY, float aWidth, float aHeight)
         {
-            x = aX;
-            y = aY;
-            width = aWidth;
-            height = aHeight;
         }
     }
 
+    /// <summary>
+    /// Only the alpha is kept: the host shows a faded picture, nothing reads the hue.
+    /// </summary>
     public struct Color
     {
-        public float r;
-        public float g;
-        public float b;
         public float a;
 
         public static readonly Color white = new Color(1, 1, 1);
@@ -71,31 +66,22 @@ namespace UnityEngine
 
         public Color(float aR, float aG, float aB, float aA = 1)
         {
-            r = aR;
-            g = aG;
-            b = aB;
             a = aA;
         }
     }
 
     public struct Color32
     {
-        public byte r;
-        public byte g;
-        public byte b;
-        public byte a;
+        private readonly byte mAlpha;
 
         public Color32(byte aR, byte aG, byte aB, byte aA)
         {
-            r = aR;
-            g = aG;
-            b = aB;
-            a = aA;
+            mAlpha = aA;
         }
 
         public static implicit operator Color(Color32 aColor)
         {
-            return new Color(aColor.r / 255f, aColor.g / 255f, aColor.b / 255f, aColor.a / 255f);
+            return new Color(1, 1, 1, aColor.mAlpha / 255f);
         }
     }
 
