@@ -44,7 +44,8 @@ public class ScoreModuleHandler : MonoBehaviour {
             aText = aText.Replace("<br/>", "#");
             for (int i = 1; i <= 10; i++) {
                 GameObject lRow = GameObject.Find("ScoreBoardPlayer" + i.ToString());
-                lRow.GetComponentsInChildren<Text>()[0].text = lRow.GetComponentsInChildren<Text>()[1].text = "";
+                Text[] lTextArray = lRow.GetComponentsInChildren<Text>();
+                lTextArray[0].text = lTextArray[1].text = "";
                 lRow.GetComponentsInChildren<Image>()[1].sprite = null;
             }
             if (aText.Length >= 30) {

@@ -174,12 +174,12 @@ public static class Program
         foreach (MonoBehaviour lBehaviour in aObject.GetComponents<MonoBehaviour>())
         {
             MethodInfo lMethod = lBehaviour.GetType().GetMethods().FirstOrDefault(lMethodInfo => lMethodInfo.Name == aMethod && lMethodInfo.GetParameters().Length == aArgs.Length);
-            if (lMethod != null && lBehaviour is PaidFileHandler && aMethod != "IsFilePaid")
-            {
-                throw new ArgumentException(aMethod + " handles the paid check's server reply, it is not a button: only IsFilePaid may be called");
-            }
             if (lMethod != null)
             {
+                if (lBehaviour is PaidFileHandler && aMethod != "IsFilePaid")
+                {
+                    throw new ArgumentException(aMethod + " handles the paid check's server reply, it is not a button: only IsFilePaid may be called");
+                }
                 object[] lValues = lMethod.GetParameters().Select((lParameter, i) => lParameter.ParameterType.IsEnum ? Enum.Parse(lParameter.ParameterType, aArgs[i], true) : Convert.ChangeType(aArgs[i], lParameter.ParameterType, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
                 object lResult = lMethod.Invoke(lBehaviour, lValues);
                 if (lMethod.ReturnType != typeof(void))

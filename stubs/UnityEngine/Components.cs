@@ -285,9 +285,10 @@ namespace UnityEngine
             mName = Path.GetFileNameWithoutExtension(aUrl.Split('?')[0]);
             try
             {
-                if (new Uri(aUrl).IsFile)
+                Uri lUri = new Uri(aUrl);
+                if (lUri.IsFile)
                 {
-                    bytes = File.ReadAllBytes(new Uri(aUrl).LocalPath);
+                    bytes = File.ReadAllBytes(lUri.LocalPath);
                     return;
                 }
                 string lServer = Environment.GetEnvironmentVariable("GAME_SERVER");
@@ -295,7 +296,7 @@ namespace UnityEngine
                 {
                     throw new InvalidOperationException("the GAME_SERVER setting is empty");
                 }
-                HttpResponseMessage lResponse = mClient.GetAsync(lServer.TrimEnd('/') + new Uri(aUrl).PathAndQuery).Result;
+                HttpResponseMessage lResponse = mClient.GetAsync(lServer.TrimEnd('/') + lUri.PathAndQuery).Result;
                 if (!lResponse.IsSuccessStatusCode)
                 {
                     error = (int)lResponse.StatusCode + " " + lResponse.ReasonPhrase;

@@ -1,6 +1,5 @@
 // Stand-in for Unity's player loop: scenes, frames, input and clip events, driven by the host program.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 
