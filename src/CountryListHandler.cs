@@ -16,16 +16,30 @@ public class CountryListHandler
         { }
 
         /// <summary>
-        /// Called from the Java thread through the proxy, so listeners run off Unity's main thread.
+        /// Called from the Java thread through the proxy: the name waits for Unity's main thread,
+        /// where HandOnSelectedCountry gives it to the listeners.
         /// </summary>
         public void selectedCountry(string aCountry)
         {
 
-            CountryListHandler.GetInstance().sendCallback(aCountry);
+            System.Threading.Interlocked.Exchange(ref mSelectedCountry, aCountry);
         }
     }
 
     private static bool mIsDialogVisible = false;
+    private static string mSelectedCountry = null;
+
+    /// <summary>
+    /// Called each frame on Unity's main thread; sends a country that the picker left, if any.
+    /// </summary>
+    public void HandOnSelectedCountry()
+    {
+        string lCountry = System.Threading.Interlocked.Exchange(ref mSelectedCountry, null);
+        if (lCountry != null)
+        {
+            sendCallback(lCountry);
+        }
+    }
 
     public bool IsVisible()
     {

@@ -64,11 +64,10 @@ public class GameOverHandler : MonoBehaviour
         mLocalBestScore = aLocalTopScore;
         mCurrentScore = aCurrentLocalScore;
         mLocalPlayerName = aPlayerName;
-        // mLevelNo is compared with and stored as the top score, not the current score; with
-        // mLevelNo 4 and a best of 3, LocalTopScore becomes 4.
-        if (mLevelNo > mLocalBestScore)
+        // A current score above the best is stored as the new top score.
+        if (mCurrentScore > mLocalBestScore)
         {
-            PlayerPrefs.SetInt("LocalTopScore", mLevelNo);
+            PlayerPrefs.SetInt("LocalTopScore", mCurrentScore);
         }
 
         mGameOverDialog.SetActive(true);
@@ -94,9 +93,9 @@ public class GameOverHandler : MonoBehaviour
         mLocalBestScore = aLocalTopScore;
         mCurrentScore = aCurrentLocalScore;
         mLocalPlayerName = aPlayerName;
-        if (mLevelNo > mLocalBestScore)
+        if (mCurrentScore > mLocalBestScore)
         {
-            PlayerPrefs.SetInt("LocalTopScore", mLevelNo);
+            PlayerPrefs.SetInt("LocalTopScore", mCurrentScore);
         }
 
         mGameOverDialog.SetActive(true);
@@ -112,8 +111,8 @@ public class GameOverHandler : MonoBehaviour
 
     /// <summary>
     /// Expects "name&lt;br/&gt;country&lt;br/&gt;score"; with "Ann&lt;br/&gt;US&lt;br/&gt;9", Items
-    /// holds Ann, US and 9. Replies of 3 characters or fewer are ignored, and fewer than three
-    /// fields throw.
+    /// holds Ann, US and 9. Replies of 3 characters or fewer, or of fewer than three fields, such
+    /// as "Exception", are ignored.
     /// </summary>
     public void TextLoaded(string aText)
     {
@@ -121,6 +120,10 @@ public class GameOverHandler : MonoBehaviour
         if (aText.Length > 3)
         {
             string[] Items = aText.Split('#');
+            if (Items.Length < 3)
+            {
+                return;
+            }
             mGlobalPlayerName = Items[0];
             mGlobalCountryName = Items[1];
             mGlobalTopScore = Items[2];

@@ -95,8 +95,11 @@ public class GamePauseHandler : MonoBehaviour
                 GameObject lObject1 = GameObject.FindGameObjectWithTag("textureloadertag");
                 TextureLoader lLoader1 = lObject1.GetComponent<TextureLoader>();
                 lLoader1.reloadTexture();
-                // One-shot event: cleared after firing, and it throws when nobody has subscribed.
-                _mHandleGameEvent(EGamePauseEvents.EBackKeyClicked);
+                // One-shot event: cleared after firing, and skipped when nobody has subscribed.
+                if (_mHandleGameEvent != null)
+                {
+                    _mHandleGameEvent(EGamePauseEvents.EBackKeyClicked);
+                }
                 _mHandleGameEvent = null;
                 break;
             case (int)EGamePauseEvents.EResume:
@@ -105,7 +108,10 @@ public class GamePauseHandler : MonoBehaviour
                 lLoader2.reloadTexture();
                 lLoader2.mTextureLoadEvent -= TextureLoaded;
                 mGamePauseOject.SetActive(false);
-                _mHandleGameEvent(EGamePauseEvents.EResume);
+                if (_mHandleGameEvent != null)
+                {
+                    _mHandleGameEvent(EGamePauseEvents.EResume);
+                }
                 _mHandleGameEvent = null;
                 break;
             case (int)EGamePauseEvents.EPlayAgain:
@@ -114,7 +120,10 @@ public class GamePauseHandler : MonoBehaviour
                 lLoader3.reloadTexture();
                 lLoader3.mTextureLoadEvent -= TextureLoaded;
                 mGamePauseOject.SetActive(false);
-                _mHandleGameEvent(EGamePauseEvents.EPlayAgain);
+                if (_mHandleGameEvent != null)
+                {
+                    _mHandleGameEvent(EGamePauseEvents.EPlayAgain);
+                }
                 _mHandleGameEvent = null;
                 break;
         }

@@ -1150,7 +1150,8 @@ public class GamePlayHandler : MonoBehaviour
 		}
 		else
 		{
-			mGamePassOverAnim.GetComponent<Text>().text = "GAME OVER";
+			// A Time game that ends short of its goal has run out of time.
+			mGamePassOverAnim.GetComponent<Text>().text = (MainMenuHandler.mCurrentActivePlayMode == MainMenuHandler.EActivePlayMode.ETimeMode)? "TIME OVER" : "GAME OVER";
 			
 			if(BackgroundMusicHandler.mIsMusic)
 			{
@@ -1319,8 +1320,8 @@ public class GamePlayHandler : MonoBehaviour
 	
 	/// <summary>
 	/// Fades the status bar out. When the fade animation fires its event, AnimationEventOver swaps
-	/// it for the red bar. The handler is added on every call; mIsEventCalled keeps the swap to
-	/// once per fade.
+	/// it for the red bar. The handler is removed before it is added, so it is on once;
+	/// mIsEventCalled keeps the swap to once per fade.
 	/// </summary>
 	private void HandleTouchEnd()
 	{
@@ -1331,7 +1332,18 @@ public class GamePlayHandler : MonoBehaviour
 		
 		mIsEventCalled = false;
 	    
+		AnimationEventHandler._AnimationEventFirst -= AnimationEventOver;
 		AnimationEventHandler._AnimationEventFirst += AnimationEventOver;
+	}
+	
+	/// <summary>
+	/// The static events would keep calling a destroyed game, so its handlers go with it.
+	/// </summary>
+	void OnDestroy()
+	{
+		AnimationEventHandler._AnimationEventFirst -= AnimationEventOver;
+		AnimationEventHandler._AnimationEventSecond -= GameOverAndPassEvent;
+		RequestElnonorAdsFull._mClosedAd -= HandleAddClose;
 	}
 	
 	/// <summary>

@@ -41,6 +41,7 @@ public class MainMenuHandler : MonoBehaviour
     public static bool mIsShowAds;
     private GameObject mHelpCanvas;
     private static GameObject mNoteCanvas;
+    private bool mIsExitPending;
 
     public static EActiveOperationMode mCurrentActiveOperationMode;
     public static EActivePlayMode mCurrentActivePlayMode;
@@ -75,9 +76,7 @@ public class MainMenuHandler : MonoBehaviour
             mHelpCanvas = GameObject.Find("HelpCanvas");
             mHelpCanvas.SetActive(false);
         }
-        // Subscription is delayed 0.1 s; each Start adds another handler to the static event, so
-        // returning to the menu can leave several registrations, including ones from earlier
-        // instances.
+        // Subscription is delayed 0.1 s; OnDestroy removes it when the menu scene goes.
         StartCoroutine(RegisterEvents());
         // Panels are found before being hidden because GameObject.Find does not return inactive
         // objects; a second lookup after SetActive(false) would yield null.
@@ -130,6 +129,16 @@ public class MainMenuHandler : MonoBehaviour
     }
 
     /// <summary>
+    /// The static events would keep calling a destroyed menu, so its handlers go with it.
+    /// </summary>
+    void OnDestroy()
+    {
+        EntryExitDialogHandler._OnEntryButtonClickEvent -= HandleEntryDialogEvents;
+        EntryExitDialogHandler._OnExitButtonClickEvent -= HandleExitDialogsEvents;
+        RateUsHandler._mRateUsEvent -= handleRateUsDelegates;
+    }
+
+    /// <summary>
     /// Yes turns sound on and music starts, No turns it off; showing the dialog hides the banner
     /// and either answer restores it.
     /// </summary>
@@ -150,8 +159,8 @@ public class MainMenuHandler : MonoBehaviour
                 {
                     ChangeIcon("SoundButton", "main_menu/VOLUME-OFF");
                 }
-			    // The rate-us handler is added again on each Yes, so repeated Yes answers stack
-			    // handlers on the static event.
+			    // Removed before it is added, so repeated Yes answers keep one handler.
+			    RateUsHandler._mRateUsEvent -= handleRateUsDelegates;
 			    RateUsHandler._mRateUsEvent += handleRateUsDelegates;
                 RateUsHandler.GetInstance().showRateUsDialog();//for showing rate us every time
                 break;
@@ -233,7 +242,8 @@ public class MainMenuHandler : MonoBehaviour
             {
                 mHelpCanvas.SetActive(false);
             }
-            else {
+            else if (!mIsExitPending) {
+                mIsExitPending = true;
                 StartCoroutine(HandleEscapeKey());
             }
         }
@@ -241,11 +251,13 @@ public class MainMenuHandler : MonoBehaviour
 
     /// <summary>
     /// Music stops before the exit dialog shows; a No answer restarts it. The handler is removed
-    /// before it is added, so repeated exits answer once.
+    /// before it is added, so repeated exits answer once; back pressed again in the wait starts no
+    /// second dialog.
     /// </summary>
     IEnumerator HandleEscapeKey()
     {
         yield return new WaitForSeconds(0.3f);
+        mIsExitPending = false;
         GameObject.Find("AudioSourceBackgroundMusic").GetComponent<BackgroundMusicHandler>().StopBackgroundMusic();
         EntryExitDialogHandler._OnExitButtonClickEvent -= HandleExitDialogsEvents;
         EntryExitDialogHandler._OnExitButtonClickEvent += HandleExitDialogsEvents;

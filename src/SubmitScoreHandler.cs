@@ -26,6 +26,14 @@ public class SubmitScoreHandler : MonoBehaviour
         mDialog.SetActive(false);
     }
 
+    /// <summary>
+    /// The picker answers on the Java thread; its country reaches CountrySelected here, on the main thread.
+    /// </summary>
+    void Update()
+    {
+        CountryListHandler.GetInstance().HandOnSelectedCountry();
+    }
+
     public static GameObject getInstance()
     {
         return mInstance;

@@ -33,6 +33,7 @@ public class XmlParser : MonoBehaviour
 		}
 
 		lJavaStringArray.Dispose();
+		lJavaObject.Dispose();
 		lJavaClass.Dispose();
 		#endif
 		return lStringArrayList;
@@ -59,6 +60,7 @@ public class XmlParser : MonoBehaviour
 		}
 
 		lJavaStringArray.Dispose();
+		lJavaObject.Dispose();
 		lJavaClass.Dispose();
 		#endif
 		return lStringArrayList;
@@ -114,6 +116,7 @@ public class XmlParser : MonoBehaviour
 		AndroidJavaObject jmcObject = new AndroidJavaObject ("com.outsource.alerthandler.UtilityHandler");
 		jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
 		jmcObject.Call ("FetchXmlAndParse",aUrl, jo, new XMlParsingCallback(),false);
+		jmcObject.Dispose();
         #endif
 	}
 
@@ -123,6 +126,7 @@ public class XmlParser : MonoBehaviour
         AndroidJavaObject jmcObject = new AndroidJavaObject("com.outsource.alerthandler.UtilityHandler");
         jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
         jmcObject.Call("FetchXmlAndParseFromString", aData, jo, new XMlParsingCallback1(), false);
+        jmcObject.Dispose();
 #endif
     }
 

@@ -358,7 +358,7 @@ public class GameTests
             lPlayer.Launch(Player.OK, Player.YES);
             Assert.Contains("open url: market://details?id=com.example.mathgame", lPlayer.Send(Player.Button(5)));
             Assert.Contains("open url: https://www.facebook.com/valtano/", lPlayer.Send(Player.Button(7)));
-            Assert.Contains("android.intent.extra.TEXT=Hi! sharing you awesome game Math Game. https://market://details?id=com.example.mathgame", lPlayer.Send(Player.Button(8)));
+            Assert.Contains("android.intent.extra.TEXT=Hi! sharing you awesome game Math Game. https://play.google.com/store/apps/details?id=com.example.mathgame", lPlayer.Send(Player.Button(8)));
             Assert.Contains("HelpText:", lPlayer.Send(Player.Button(10), "show"));
             string lOff = lPlayer.Send(Player.OK, Player.Button(6), "show");
             Assert.Contains("sound: stop", lOff);
@@ -383,6 +383,8 @@ public class GameTests
             Assert.Contains("sound: play music-normal", lNo);
             Assert.Contains("ad: banner shown", lNo);
             lPlayer.Send("key Escape");
+            Assert.Single(Regex.Matches(lPlayer.Send(Player.NO), "sound: play music-normal"));
+            lPlayer.Send(Player.Button(1), Player.Button(11), "key Escape", "wait 1", Player.Button(1), "key Escape", "key Escape");
             Assert.Single(Regex.Matches(lPlayer.Send(Player.NO), "sound: play music-normal"));
             lPlayer.Send("key Escape");
             Assert.Contains("open url: market://details?id=com.example.promoted", lPlayer.Send("call EntryExitDialogCanvas HandleEntryExitDialog 3"));
@@ -422,11 +424,12 @@ public class GameTests
         {
             lPlayer.Submit("Gina", "Spain", 12, "Math_Game_Inifinity_Mode");
             lPlayer.StartGame(1, 11);
-            string lWithout = lPlayer.Send("call Caller GameOverWithoutNext 1 4 Ann", "show");
+            string lWithout = lPlayer.Send("call Caller GameOverWithoutNext 1 3 Ann", "show");
             Assert.Contains("game_over_title: Game Over", lWithout);
             Assert.DoesNotContain("nextLevelGameOverDlg", lWithout);
             Assert.Contains("caller: game over EActionReplay", lPlayer.Send("call GameOverDialog HandleGameOverDialogEvent 3"));
-            string lOver = lPlayer.Send("call Caller GameOver 5 9 Ann", "show");
+            string lOver = lPlayer.Send("call Caller GameOver 5 3 Ann", "show");
+            Assert.Contains("LocalTopScore=5", File.ReadAllText(lPlayer.mPrefs));
             Assert.Contains("local_current_score: Current Score : 5", lOver);
             Assert.Contains("global_top_score_name: Name : Gina", lOver);
             Assert.Contains("global_player_country: Country : Spain", lOver);

@@ -171,7 +171,7 @@ namespace UnityEngine
             Input.mTouch.phase = TouchPhase.Ended;
         }
 
-        private static void Call(MonoBehaviour aBehaviour, string aMethodName)
+        internal static void Call(MonoBehaviour aBehaviour, string aMethodName)
         {
             MethodInfo lMethod = aBehaviour.GetType().GetMethod(aMethodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
             if (lMethod != null)

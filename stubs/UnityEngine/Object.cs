@@ -276,6 +276,10 @@ namespace UnityEngine
             foreach (Component lComponent in mComponents)
             {
                 lComponent.mDestroyed = true;
+                if (lComponent is MonoBehaviour lBehaviour && lBehaviour.mStarted)
+                {
+                    EngineHost.Call(lBehaviour, "OnDestroy");
+                }
             }
             foreach (Transform lChild in mTransform.mChildren)
             {
@@ -322,7 +326,8 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Start runs once before the first Update of an active behaviour; coroutines resume after Update.
+    /// Start runs once before the first Update of an active behaviour; coroutines resume after Update;
+    /// OnDestroy runs when a started behaviour is destroyed.
     /// </summary>
     public class MonoBehaviour : Behaviour
     {
