@@ -99,9 +99,9 @@ public class GamePlayHandler : MonoBehaviour
 						mTargetTopButton;
 	
 	private bool mIsEventCalled = false,
-				 misAdsCalled = false,
+				 mIsAdsCalled = false,
 				 mIsGameEventCalled = false,
-				 mAdsOverlayHandler = false,
+				 mIsAdsOverlayShown = false,
 				 mIsBestScoreShown = false;
 				
 	// Use this for initialization
@@ -324,25 +324,21 @@ public class GamePlayHandler : MonoBehaviour
 	private Vector3 GetRandomPosX(Transform aTransform)
 	{
 		// Box x is picked between -0.6 and 0.3 world units.
-		float aRandomPosX = Random.Range(-0.6f , 0.3f);
-	    
 		Vector3 aPosition = aTransform.position;
-		aPosition.x = aRandomPosX;
+		aPosition.x = Random.Range(-0.6f , 0.3f);
 		
 		return aPosition;
 	}
 
 	/// <summary>
-	/// On a lost game the title is pushed 75 units higher, presumably to make room once the star
-	/// row and NEXT button are hidden. A false flag restores the position saved in Start.
+	/// On a lost game the title is pushed 75 units higher, into the room that the hidden star row
+	/// and NEXT button leave. A false flag restores the position saved in Start.
 	/// </summary>
-	private void SetScoreTextPos(float aPosY,string aGameObject,bool aIsDecrese)
+	private void SetScoreTextPos(float aPosY,string aGameObject,bool aIsDecrease)
 	{
-		Vector3 aVec = Vector3.zero;
-		 
-		aVec = GameObject.Find(aGameObject).transform.position;
+		Vector3 aVec = GameObject.Find(aGameObject).transform.position;
 		
-		if(aIsDecrese)
+		if(aIsDecrease)
 		{
 			 aPosY += 75;
 		}
@@ -432,7 +428,7 @@ public class GamePlayHandler : MonoBehaviour
 			case MainMenuHandler.EActiveOperationMode.EDivideMode:
 				
 				int aTotalFactor = 0,
-					aFactorSatrt = 0;
+					aFactorStart = 0;
 				
 				for(int i=0;i<mQuesValues.Length;i+=2)
 				{
@@ -448,22 +444,22 @@ public class GamePlayHandler : MonoBehaviour
 						}
 					}
 					
-					aFactorSatrt = 0;
+					aFactorStart = 0;
 					// Two factors means aNo_1 is prime, so the search may start at 1 and the
 					// divisor is 1. Otherwise it starts at 2 to give a divisor that is not 1.
 					if(aTotalFactor == 2)
 					{
-						aFactorSatrt = 1;
+						aFactorStart = 1;
 					}
 					else
 					{
-						aFactorSatrt = 2;
+						aFactorStart = 2;
 					}
 					
 					// Takes the first j for which aNo_1/j divides aNo_1. For 12: j = 2 gives 6,
 					// which divides 12, so the sum is 12 / 2 and the answer is 6. For a prime such
 					// as 7: j = 1 gives 7, so the sum is 7 / 1.
-					for(int j=aFactorSatrt; j<= aNo_1/2;j++)
+					for(int j=aFactorStart; j<= aNo_1/2;j++)
 					{
 						if( aNo_1 % (aNo_1/j) == 0)
 						{
@@ -509,7 +505,7 @@ public class GamePlayHandler : MonoBehaviour
 			aHit = aCollider[i];			
 			if(aHit.transform.gameObject.name.StartsWith("GameObject_"))
 			{
-				aGameObjName = aHit.transform.gameObject.name.ToString();
+				aGameObjName = aHit.transform.gameObject.name;
 				aBoxNo = int.Parse(aGameObjName.Substring(11,1));
 			}
 		}
@@ -641,9 +637,7 @@ public class GamePlayHandler : MonoBehaviour
 			}
 		}
 
-		int aCount = Input.touchCount;
-		
-		if(aCount>0)
+		if(Input.touchCount>0)
 		{
 			Touch aTouch = Input.GetTouch(0);
 			
@@ -667,7 +661,7 @@ public class GamePlayHandler : MonoBehaviour
 		}
 
 		// StartTimer leaves the counter at -1 once the displayed 00 second has passed; it is set
-		// to 0 so HandleAddClose can tell a timeout.
+		// to 0 so HandleAdClose can tell a timeout.
 		if(MainMenuHandler.mCurrentActivePlayMode == MainMenuHandler.EActivePlayMode.ETimeMode && mTargetTimeInSeconds == -1)
 		{
 			mTargetTimeInSeconds = 0;
@@ -684,9 +678,8 @@ public class GamePlayHandler : MonoBehaviour
 			TriggerHandler.mCollideNo = 0;
 			
 			mIsChecking = true;
-			string aName = TriggerHandler.mBoxName;
 			// Character 13 of "MovingSprite_N" is the slot number N set in GetNewMoveBox.
-			mBoxNo = int.Parse(aName.Substring(13,1));
+			mBoxNo = int.Parse(TriggerHandler.mBoxName.Substring(13,1));
 			
 			// The box is frozen and its collider turned off, so it cannot trigger again while it
 			// is being checked.
@@ -708,8 +701,7 @@ public class GamePlayHandler : MonoBehaviour
 		{
 			TriggerHandler.mCollideNo = 0;
 			
-			string aName = TriggerHandler.mBoxName;
-			int aIndexNo = int.Parse(aName.Substring(13,1));
+			int aIndexNo = int.Parse(TriggerHandler.mBoxName.Substring(13,1));
 			
 			// The other slot spawns a fresh box, so slots 0 and 1 take turns.
 			if(aIndexNo == 0)
@@ -840,8 +832,7 @@ public class GamePlayHandler : MonoBehaviour
 					mBonusSprite.SetActive(true);
 					mBonusSprite.GetComponent<Rigidbody2D>().gravityScale = -0.04f;
 
-					Vector3 aPos = mMovingSprite[mBoxNo].transform.position;
-					mBonusSprite.transform.position = aPos;
+					mBonusSprite.transform.position = mMovingSprite[mBoxNo].transform.position;
 					
 					if(mBonusCount % 2 == 0)
 					{
@@ -1043,8 +1034,7 @@ public class GamePlayHandler : MonoBehaviour
 			mBonusSprite.SetActive(true);
 			mBonusSprite.GetComponent<Rigidbody2D>().gravityScale = -0.04f;
 			
-			Vector3 aPos = mMovingSprite[mBoxNo].transform.position;
-			mBonusSprite.transform.position = aPos;
+			mBonusSprite.transform.position = mMovingSprite[mBoxNo].transform.position;
 			
 			GameObject.Find("BonusTextSprite").GetComponent<Text>().text = "-1";
 		}
@@ -1101,9 +1091,9 @@ public class GamePlayHandler : MonoBehaviour
 			int aTotalQues = GetQuesTarget();
 			// The target grows by 25 percent, rounded down with integer maths: 10 becomes 12, then
 			// 15, then 18.
-			int aIncresedBy = aTotalQues + (aTotalQues * 25)/100;
+			int aIncreasedBy = aTotalQues + (aTotalQues * 25)/100;
 				
-			SetQuesTarget(aIncresedBy);
+			SetQuesTarget(aIncreasedBy);
 			mGamePassOverAnim.GetComponent<Text>().text = "COMPLETED";
 			
 			if(BackgroundMusicHandler.mIsMusic)
@@ -1184,12 +1174,12 @@ public class GamePlayHandler : MonoBehaviour
 	/// </summary>
 	private void GameOverAndPassEvent()
 	{
-		if(mAdsOverlayHandler)
+		if(mIsAdsOverlayShown)
 		{
 			return;
 		}
 			
-		mAdsOverlayHandler = true;	
+		mIsAdsOverlayShown = true;	
 		if(!mIsGameEventCalled)
 		{
 			mIsGameEventCalled = true;
@@ -1201,25 +1191,25 @@ public class GamePlayHandler : MonoBehaviour
 			
 			mGamePassOverAnim.SetActive(false);
 			
-			RequestElnonorAdsFull._mClosedAd -= HandleAddClose;
-			RequestElnonorAdsFull._mClosedAd += HandleAddClose;
+			RequestElnonorAdsFull._mClosedAd -= HandleAdClose;
+			RequestElnonorAdsFull._mClosedAd += HandleAdClose;
 			RequestElnonorAdsFull.GetInstance().ShowInterstitial();
 			
-			misAdsCalled = false;
+			mIsAdsCalled = false;
 		}
 	}
 	
 	/// <summary>
-	/// Builds the results popup after the ad. misAdsCalled stops it running twice if the close
+	/// Builds the results popup after the ad. mIsAdsCalled stops it running twice if the close
 	/// event comes again.
 	/// </summary>
-	private void HandleAddClose()
+	private void HandleAdClose()
 	{
-		mAdsOverlayHandler = false;
+		mIsAdsOverlayShown = false;
 		
-		if(!misAdsCalled)
+		if(!mIsAdsCalled)
 		{
-			misAdsCalled = true;
+			mIsAdsCalled = true;
 	
 			RequestElnonorAdsFull.GetInstance().ShowBannerAds();
 			mGamePopup.SetActive(true);
@@ -1343,7 +1333,7 @@ public class GamePlayHandler : MonoBehaviour
 	{
 		AnimationEventHandler._AnimationEventFirst -= AnimationEventOver;
 		AnimationEventHandler._AnimationEventSecond -= GameOverAndPassEvent;
-		RequestElnonorAdsFull._mClosedAd -= HandleAddClose;
+		RequestElnonorAdsFull._mClosedAd -= HandleAdClose;
 	}
 	
 	/// <summary>
@@ -1387,10 +1377,10 @@ public class GamePlayHandler : MonoBehaviour
 		mTotalTimeCoins = aCoins;
 		mTargetTimeInSeconds = GetTimeTarget();
 		int minute = mTargetTimeInSeconds/60;
-		int mSeconds = mTargetTimeInSeconds%60;
+		int seconds = mTargetTimeInSeconds%60;
 		
 		string min = (minute.ToString().Length == 1)? ("0" + minute) : (string.Empty + minute);
-	    string sec = (mSeconds.ToString().Length == 1)? ("0" + mSeconds) : (string.Empty + mSeconds);
+	    string sec = (seconds.ToString().Length == 1)? ("0" + seconds) : (string.Empty + seconds);
 	    
 		
 		if(!aIsRefresh)
@@ -1447,13 +1437,13 @@ public class GamePlayHandler : MonoBehaviour
 		
 		switch(aButtonId)
 		{
-			case 1 : GameObject.Find("AudioSourceBackgroundMusic").GetComponent<BackgroundMusicHandler>().PlayBackgroundMusic1(0,true);
+			case BUTTON_BACK : GameObject.Find("AudioSourceBackgroundMusic").GetComponent<BackgroundMusicHandler>().PlayBackgroundMusic1(0,true);
 					
 					 RequestElnonorAdsFull.GetInstance().ShowBannerAds(false);
 					 Application.LoadLevel("Main_Menu_Scene");
 					 break;
 
-			case 2 :
+			case BUTTON_NEXT :
 					GameObject.Find("AudioSourceBackgroundMusic").GetComponent<BackgroundMusicHandler>().PlayBackgroundMusic1(0,true);
 
 					if(MainMenuHandler.mCurrentActivePlayMode != MainMenuHandler.EActivePlayMode.EInfinityMode)
@@ -1501,7 +1491,7 @@ public class GamePlayHandler : MonoBehaviour
 					
 			break;
 			
-			case 3 : RequestElnonorAdsFull.GetInstance().HideBannerAd();
+			case BUTTON_RESTART : RequestElnonorAdsFull.GetInstance().HideBannerAd();
 				
 					// Restart also resets mTotalCount, so the speed starts from the slowest.
 					mBonusCount = mTotalCount = mTrue = 0;
@@ -1567,7 +1557,7 @@ public class GamePlayHandler : MonoBehaviour
 					
 			break;
 			
-			case 4 :
+			case BUTTON_PLAY :
 				
 						RequestElnonorAdsFull.GetInstance().HideBannerAd();
 						
@@ -1616,7 +1606,7 @@ public class GamePlayHandler : MonoBehaviour
 				
 			break;
 			
-			case 5 : 
+			case BUTTON_RESUME : 
 					
 					if(MainMenuHandler.mCurrentActivePlayMode == MainMenuHandler.EActivePlayMode.ETimeMode)
 					{
@@ -1647,7 +1637,7 @@ public class GamePlayHandler : MonoBehaviour
 					MoveBox(true);
 			break;
 			
-			case 6: SubmitScoreHandler.mGameCode = mScoreMode;
+			case BUTTON_SUBMITT: SubmitScoreHandler.mGameCode = mScoreMode;
 					
 					if(MainMenuHandler.mCurrentActivePlayMode == MainMenuHandler.EActivePlayMode.ETargetMode)
 					{
@@ -1659,7 +1649,7 @@ public class GamePlayHandler : MonoBehaviour
 					}
 			break;
 
-			case 7: GameObject textureLoader = GameObject.FindGameObjectWithTag("textureloadertag");
+			case BUTTON_ADS: GameObject textureLoader = GameObject.FindGameObjectWithTag("textureloadertag");
 					textureLoader.GetComponent<TextureLoader>().OpenUrlOnClick();
 					break;
 		}
@@ -1729,10 +1719,10 @@ public class GamePlayHandler : MonoBehaviour
 		while(mTargetTimeInSeconds >= 0)
 		{
 			int minute = mTargetTimeInSeconds/60;
-			int mSeconds = mTargetTimeInSeconds%60;
+			int seconds = mTargetTimeInSeconds%60;
 			
 			string min = (minute.ToString().Length == 1)? ("0" + minute) : (string.Empty + minute);
-		    string sec = (mSeconds.ToString().Length == 1)? ("0" + mSeconds) : (string.Empty + mSeconds);
+		    string sec = (seconds.ToString().Length == 1)? ("0" + seconds) : (string.Empty + seconds);
 		    
 		   	mTimerText.GetComponent<Text>().text = "00:" + min + ":" + sec; 
 		   	mTargetTimeInSeconds--;
@@ -1768,9 +1758,9 @@ public class GamePlayHandler : MonoBehaviour
 		}
 	}
 	
-	private void ChangeSpriteImage(string aGameObjName, string aResorceName)
+	private void ChangeSpriteImage(string aGameObjName, string aResourceName)
 	{
-		Sprite aSprite = (Sprite)Resources.Load(aResorceName,typeof(Sprite));
+		Sprite aSprite = (Sprite)Resources.Load(aResourceName,typeof(Sprite));
 		GameObject.Find(aGameObjName).GetComponent<SpriteRenderer>().sprite = aSprite;
 	}
 
