@@ -21,7 +21,6 @@ public class CountryListHandler
         /// </summary>
         public void selectedCountry(string aCountry)
         {
-
             System.Threading.Interlocked.Exchange(ref mSelectedCountry, aCountry);
         }
     }
@@ -74,8 +73,8 @@ public class CountryListHandler
     {
         mIsDialogVisible = true;
         jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject Plugin = new AndroidJavaObject("com.outsource.utility.CoutnryListHandler");
-        AndroidJavaObject activity = jc.GetStatic<AndroidJavaObject>("currentActivity");
-        Plugin.Call("showCountryListDialog", activity, new CountrySelectionCallback());
+        AndroidJavaObject lPlugin = new AndroidJavaObject("com.outsource.utility.CoutnryListHandler");
+        AndroidJavaObject lActivity = jc.GetStatic<AndroidJavaObject>("currentActivity");
+        lPlugin.Call("showCountryListDialog", lActivity, new CountrySelectionCallback());
     }
 }

@@ -1,7 +1,5 @@
 using UnityEngine;
-using UnityEngine.UI;
 using System.Collections;
-using System.Collections.Generic;
 
 public class ElnonorUtilityAndroid {
 
@@ -26,13 +24,11 @@ public class ElnonorUtilityAndroid {
         bool exist = false;
         AndroidJavaObject currentActivity = GetUnityActivity();
         if (currentActivity != null) {
-            int GET_META_DATA = new AndroidJavaClass("android.content.pm.PackageManager").GetStatic<int>("GET_META_DATA");
             AndroidJavaObject packageManager = currentActivity.Call<AndroidJavaObject>("getPackageManager");
-            AndroidJavaObject installed_app_info = null;
             int packageFlags = new AndroidJavaClass("android.content.pm.PackageManager").GetStatic<int>("GET_ACTIVITIES");
 
             try {
-                installed_app_info = packageManager.Call<AndroidJavaObject>("getPackageInfo", aPackageName, packageFlags);
+                packageManager.Call<AndroidJavaObject>("getPackageInfo", aPackageName, packageFlags);
                 exist = true;
             } catch {
                 exist = false;
@@ -58,17 +54,17 @@ public class ElnonorUtilityAndroid {
 
     public static string GetGameName() {
         string gameName = "Not found";
-        AndroidJavaClass unityayerClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        AndroidJavaObject currentActivity = unityayerClass.GetStatic<AndroidJavaObject>("currentActivity");
+        AndroidJavaClass unityPlayerClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+        AndroidJavaObject currentActivity = unityPlayerClass.GetStatic<AndroidJavaObject>("currentActivity");
         if (currentActivity != null) {
             try {
 
                 string packageName = GetPackageName();
-                AndroidJavaObject mPackageManager = currentActivity.Call<AndroidJavaObject>("getPackageManager");
-                AndroidJavaObject mapplicationInfo = mPackageManager.Call<AndroidJavaObject>("getPackageInfo", packageName, 0);
-                AndroidJavaObject nameLabel = mapplicationInfo.Get<AndroidJavaObject>("applicationInfo");
-                AndroidJavaObject app_name = mPackageManager.Call<AndroidJavaObject>("getApplicationLabel", nameLabel);
-                gameName = app_name.Call<string>("toString");
+                AndroidJavaObject packageManager = currentActivity.Call<AndroidJavaObject>("getPackageManager");
+                AndroidJavaObject packageInfo = packageManager.Call<AndroidJavaObject>("getPackageInfo", packageName, 0);
+                AndroidJavaObject applicationInfo = packageInfo.Get<AndroidJavaObject>("applicationInfo");
+                AndroidJavaObject appLabel = packageManager.Call<AndroidJavaObject>("getApplicationLabel", applicationInfo);
+                gameName = appLabel.Call<string>("toString");
             } catch (AndroidJavaException exception) {
                 Debug.Log("AndroidJavaException : " + exception.Message);
                 gameName = string.Empty;

@@ -29,7 +29,7 @@ public class ScoreModuleHandler : MonoBehaviour {
         StopAllCoroutines();
         mCounterForFlag = 1;
         LoadTextFromServer lLoader = new LoadTextFromServer();
-        lLoader._mTextLoaderEvent += new LoadTextFromServer.TextureLoaderDelegate(TextLoaded);
+        lLoader._mTextLoaderEvent += TextLoaded;
         lLoader.StartTextLoading("http://www.gameservices.example/score/TopTenScore.aspx?mode=1&ecount=10&order=desc&Gamecode=" + aGameCode, this);
     }
 
@@ -55,12 +55,11 @@ public class ScoreModuleHandler : MonoBehaviour {
                 while (lCounter < 30) {
                     try {
                         Text[] lTextArray = GameObject.Find("ScoreBoardPlayer" + i.ToString()).GetComponentsInChildren<Text>();                                                
-                        int j = 1;
-                        string lPlayerFirstName = lArray[lCounter++];
+                        string lPlayerName = lArray[lCounter++];
                         string lCountryName = lArray[lCounter++];
-                        string lPlayerSecondName = lArray[lCounter++];
-                        lTextArray[0].text = RemoveSpaceAndOtherSymbol(FirstCharToUpper(lPlayerFirstName) + " " + lPlayerSecondName);
-                        lTextArray[1].text = RemoveSpaceAndOtherSymbol(FirstCharToUpper(lCountryName));
+                        string lScore = lArray[lCounter++];
+                        lTextArray[0].text = UnderscoresToSpaces(FirstCharToUpper(lPlayerName) + " " + lScore);
+                        lTextArray[1].text = UnderscoresToSpaces(FirstCharToUpper(lCountryName));
                         
                     } catch (System.Exception) {
                         lCounter++;
@@ -70,7 +69,7 @@ public class ScoreModuleHandler : MonoBehaviour {
             }
             string lTempCountryName = GameObject.Find("ScoreBoardPlayer" + mCounterForFlag.ToString()).GetComponentsInChildren<Text>()[1].text;
             LoadTextFromServer lLoader = new LoadTextFromServer();
-            lLoader._mTextLoaderEvent2 += new LoadTextFromServer.TextureLoaderDelegate(LoadedCountryFlagUrl);
+            lLoader._mTextLoaderEvent2 += LoadedCountryFlagUrl;
             lLoader.StartTextLoading("http://www.gameservices.example/CountryFlag/Getflag.aspx?country=" + lTempCountryName.Replace(' ', '_'), this);
         } catch (System.Exception) {
         }
@@ -78,29 +77,28 @@ public class ScoreModuleHandler : MonoBehaviour {
     
     public void LoadedCountryFlagUrl(string aUrl) {
         LoadImageFromServer lLoader = new LoadImageFromServer();
-        lLoader._mTextureLoaderEvent += new LoadImageFromServer.ImageLoaderDelegate(TextureLoaded);
+        lLoader._mTextureLoaderEvent += TextureLoaded;
         lLoader.LoadImage(aUrl, this, new Vector2(AlertHandlerPlugin.ScaleX(64f), AlertHandlerPlugin.ScaleX(64f)));
     }
 
     public void TextureLoaded(Texture2D aTexture) {
         try {
-            Image lGameObject = GameObject.Find("ScoreBoardPlayer" + mCounterForFlag.ToString()).GetComponentsInChildren<Image>()[1];            
-            Texture2D lTexture = aTexture;
-            if (lTexture != null) {
-                lGameObject.sprite = Sprite.Create(lTexture, new Rect(0, 0, lTexture.width, lTexture.height), new Vector2(0.5f, 0.5f));                
+            Image lFlagImage = GameObject.Find("ScoreBoardPlayer" + mCounterForFlag.ToString()).GetComponentsInChildren<Image>()[1];            
+            if (aTexture != null) {
+                lFlagImage.sprite = Sprite.Create(aTexture, new Rect(0, 0, aTexture.width, aTexture.height), new Vector2(0.5f, 0.5f));                
             }
             mCounterForFlag++;
             if (mCounterForFlag <= 10) {
                 string lCountryName = GameObject.Find("ScoreBoardPlayer" + mCounterForFlag.ToString()).GetComponentsInChildren<Text>()[1].text;
                 LoadTextFromServer lLoader = new LoadTextFromServer();
-                lLoader._mTextLoaderEvent += new LoadTextFromServer.TextureLoaderDelegate(LoadedCountryFlagUrl);
+                lLoader._mTextLoaderEvent += LoadedCountryFlagUrl;
                 lLoader.StartTextLoading("http://www.gameservices.example/CountryFlag/Getflag.aspx?country=" + lCountryName.Replace(' ', '_'), this);
             }            
         } catch (System.Exception) {
         }
     }
     
-    string getstrring(string data, int number) {
+    string AppendNumber(string data, int number) {
         return data + number.ToString();
     }
 
@@ -130,8 +128,8 @@ public class ScoreModuleHandler : MonoBehaviour {
         }
     }
 
-    private string RemoveSpaceAndOtherSymbol(string str) {
-        return str = str.Replace('_', ' ');
+    private string UnderscoresToSpaces(string str) {
+        return str.Replace('_', ' ');
     }
     
     private string FirstCharToUpper(string input) {

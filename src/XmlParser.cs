@@ -4,7 +4,7 @@ using System.Collections;
 public class XmlParser : MonoBehaviour
 {
 
-	public delegate void XmlParsingComlete(ArrayList aTagARray, ArrayList aElementArray);
+	public delegate void XmlParsingComlete(ArrayList aTagArray, ArrayList aElementArray);
 	public event XmlParsingComlete mParsingEvent;
 
 	public  delegate void XmlParsingFailed();
@@ -28,8 +28,6 @@ public class XmlParser : MonoBehaviour
 			{
 				lStringArrayList.Add (lString);
 			}
-		}
-		else{
 		}
 
 		lJavaStringArray.Dispose();
@@ -56,8 +54,6 @@ public class XmlParser : MonoBehaviour
 				lStringArrayList.Add (lString);
 			}
 		}
-		else{
-		}
 
 		lJavaStringArray.Dispose();
 		lJavaObject.Dispose();
@@ -67,7 +63,7 @@ public class XmlParser : MonoBehaviour
 		
 	}
 
-	#region Singelton
+	#region Singleton
     public static XmlParser mInstance = null;
 	public static XmlParser GetInstance()
 	{
@@ -79,8 +75,8 @@ public class XmlParser : MonoBehaviour
 			jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
 			jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
 
-			AndroidJavaObject jmcObject = new AndroidJavaObject("com.outsource.alerthandler.UtilityHandler");
-			jmcObject.CallStatic("SetInstance",jo);
+			AndroidJavaObject lUtilityHandler = new AndroidJavaObject("com.outsource.alerthandler.UtilityHandler");
+			lUtilityHandler.CallStatic("SetInstance",jo);
 			#endif
 		}
 		return mInstance;
@@ -96,8 +92,8 @@ public class XmlParser : MonoBehaviour
             jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
             jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
 
-            AndroidJavaObject jmcObject = new AndroidJavaObject("com.outsource.alerthandler.UtilityHandler");
-            jmcObject.CallStatic("SetInstance", jo);
+            AndroidJavaObject lUtilityHandler = new AndroidJavaObject("com.outsource.alerthandler.UtilityHandler");
+            lUtilityHandler.CallStatic("SetInstance", jo);
             #endif
         }
         return mInstanceForLangTranslator;
@@ -113,26 +109,26 @@ public class XmlParser : MonoBehaviour
 	{
         #if UNITY_ANDROID
 
-		AndroidJavaObject jmcObject = new AndroidJavaObject ("com.outsource.alerthandler.UtilityHandler");
+		AndroidJavaObject lUtilityHandler = new AndroidJavaObject ("com.outsource.alerthandler.UtilityHandler");
 		jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
-		jmcObject.Call ("FetchXmlAndParse",aUrl, jo, new XMlParsingCallback(),false);
-		jmcObject.Dispose();
+		lUtilityHandler.Call ("FetchXmlAndParse",aUrl, jo, new XmlParsingCallback(),false);
+		lUtilityHandler.Dispose();
         #endif
 	}
 
     public void startParsingFromData(string aData)
     {
 #if UNITY_ANDROID
-        AndroidJavaObject jmcObject = new AndroidJavaObject("com.outsource.alerthandler.UtilityHandler");
+        AndroidJavaObject lUtilityHandler = new AndroidJavaObject("com.outsource.alerthandler.UtilityHandler");
         jo = jc.GetStatic<AndroidJavaObject>("currentActivity");
-        jmcObject.Call("FetchXmlAndParseFromString", aData, jo, new XMlParsingCallback1(), false);
-        jmcObject.Dispose();
+        lUtilityHandler.Call("FetchXmlAndParseFromString", aData, jo, new XmlLocalizationParsingCallback(), false);
+        lUtilityHandler.Dispose();
 #endif
     }
 
-	private class XMlParsingCallback : AndroidJavaProxy
+	private class XmlParsingCallback : AndroidJavaProxy
 	{
-		public XMlParsingCallback() : 	base("com.outsource.alerthandler.IXmlParsingCompleted")
+		public XmlParsingCallback() : 	base("com.outsource.alerthandler.IXmlParsingCompleted")
 		{
 			
 		}
@@ -149,9 +145,9 @@ public class XmlParser : MonoBehaviour
 		}
 	}
 
-    private class XMlParsingCallback1 : AndroidJavaProxy
+    private class XmlLocalizationParsingCallback : AndroidJavaProxy
     {
-        public XMlParsingCallback1() :
+        public XmlLocalizationParsingCallback() :
             base("com.outsource.alerthandler.IXmlParsingCompleted")
         {
 
