@@ -58,7 +58,7 @@ public class EntryExitDialogHandler : MonoBehaviour
     {
         mDialog.SetActive(true);
         GameObject.Find("EntryExitQuestionText").GetComponent<Text>().text = aQuestion;
-        Texture2D lTexture = GameObject.FindGameObjectWithTag("textureloadertag").GetComponent<TextureLoader>().GetElnonorAdvertisemetTexture();
+        Texture2D lTexture = GameObject.FindGameObjectWithTag("textureloadertag").GetComponent<TextureLoader>().GetElnonorAdvertisementTexture();
         if (lTexture == null)
         {
             lTexture = Resources.Load("ElnonorAdsDialog/promo3", typeof(Texture2D)) as Texture2D;

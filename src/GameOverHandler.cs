@@ -75,9 +75,9 @@ public class GameOverHandler : MonoBehaviour
 
         // A new loader and subscription per call; the online top score fills in later through
         // TextLoaded while local scores show at once.
-        LoadTextFromServer loader = new LoadTextFromServer();
-        loader._mTextLoaderEvent += TextLoaded;
-        loader.StartTextLoading("http://www.meltevo.mobi/score/TopTenScore.aspx?mode=1&ecount=10&order=desc&Gamecode=", this);
+        LoadTextFromServer lLoader = new LoadTextFromServer();
+        lLoader._mTextLoaderEvent += TextLoaded;
+        lLoader.StartTextLoading("http://www.meltevo.mobi/score/TopTenScore.aspx?mode=1&ecount=10&order=desc&Gamecode=", this);
 
         GameObject.Find("local_top_score_name").GetComponent<Text>().text = LanguageLoader.get_translation_by_key("Name") + " : " + aPlayerName;
         GameObject.Find("local_top_score").GetComponent<Text>().text = LanguageLoader.get_translation_by_key("Best_Score") + " : " + aLocalTopScore;
@@ -99,9 +99,9 @@ public class GameOverHandler : MonoBehaviour
         }
 
         mGameOverDialog.SetActive(true);
-        LoadTextFromServer loader = new LoadTextFromServer();
-        loader._mTextLoaderEvent += TextLoaded;
-        loader.StartTextLoading("http://www.meltevo.mobi/score/TopTenScore.aspx?mode=1&ecount=10&order=desc&Gamecode=", this);
+        LoadTextFromServer lLoader = new LoadTextFromServer();
+        lLoader._mTextLoaderEvent += TextLoaded;
+        lLoader.StartTextLoading("http://www.meltevo.mobi/score/TopTenScore.aspx?mode=1&ecount=10&order=desc&Gamecode=", this);
         GameObject.Find("local_top_score_name").GetComponent<Text>().text = LanguageLoader.get_translation_by_key("Name") + " : " + aPlayerName;
         GameObject.Find("local_top_score").GetComponent<Text>().text = LanguageLoader.get_translation_by_key("Best_Score") + " : " + aLocalTopScore;
         GameObject.Find("local_current_score").GetComponent<Text>().text = LanguageLoader.get_translation_by_key("CurrentScore") + " : " + aCurrentLocalScore;
@@ -110,7 +110,7 @@ public class GameOverHandler : MonoBehaviour
     }
 
     /// <summary>
-    /// Expects "name&lt;br/&gt;country&lt;br/&gt;score"; with "Ann&lt;br/&gt;US&lt;br/&gt;9", Items
+    /// Expects "name&lt;br/&gt;country&lt;br/&gt;score"; with "Ann&lt;br/&gt;US&lt;br/&gt;9", lItems
     /// holds Ann, US and 9. Replies of 3 characters or fewer, or of fewer than three fields, such
     /// as "Exception", are ignored.
     /// </summary>
@@ -119,14 +119,14 @@ public class GameOverHandler : MonoBehaviour
         aText = aText.Replace("<br/>", "#");
         if (aText.Length > 3)
         {
-            string[] Items = aText.Split('#');
-            if (Items.Length < 3)
+            string[] lItems = aText.Split('#');
+            if (lItems.Length < 3)
             {
                 return;
             }
-            mGlobalPlayerName = Items[0];
-            mGlobalCountryName = Items[1];
-            mGlobalTopScore = Items[2];
+            mGlobalPlayerName = lItems[0];
+            mGlobalCountryName = lItems[1];
+            mGlobalTopScore = lItems[2];
             GameObject.Find("global_top_score_name").GetComponent<Text>().text = LanguageLoader.get_translation_by_key("Name") + " : " + mGlobalPlayerName;
             GameObject.Find("global_player_country").GetComponent<Text>().text = LanguageLoader.get_translation_by_key("CountryName") + " : " + mGlobalCountryName;
             GameObject.Find("global_top_score").GetComponent<Text>().text = LanguageLoader.get_translation_by_key("Best_Score") + " : " + mGlobalTopScore;

@@ -56,7 +56,7 @@ public class GamePauseHandler : MonoBehaviour
         Image lImage = adPanel.GetComponent<Image>();
         GameObject lObject = GameObject.FindGameObjectWithTag("textureloadertag");
         TextureLoader lLoader = lObject.GetComponent<TextureLoader>();
-        Texture2D lTexture = lLoader.GetElnonorAdvertisemetTexture();
+        Texture2D lTexture = lLoader.GetElnonorAdvertisementTexture();
         if (lTexture == null)
         {
             lTexture = Resources.Load("ElnonorAdsDialog/promo3", typeof(Texture2D)) as Texture2D;

@@ -174,11 +174,11 @@ public class MainMenuHandler : MonoBehaviour
                 break;
             case EntryExitDialogHandler.EEntryExitEvent.EAdsClicked:
                 {
-                    // Relies on one object tagged "textureloadertag" existing; otherwise obj is
+                    // Relies on one object tagged "textureloadertag" existing; otherwise lObject is
                     // null and GetComponent throws.
-                    GameObject obj = GameObject.FindGameObjectWithTag("textureloadertag");
-                    TextureLoader loader = obj.GetComponent<TextureLoader>();
-                    loader.OpenUrlOnClick();
+                    GameObject lObject = GameObject.FindGameObjectWithTag("textureloadertag");
+                    TextureLoader lLoader = lObject.GetComponent<TextureLoader>();
+                    lLoader.OpenUrlOnClick();
                 }
                 break;
         }
@@ -328,7 +328,7 @@ public class MainMenuHandler : MonoBehaviour
             case BUTTON_SOUND:
                 {
                     // Music is stopped before the flag flips and PlayBackgroundMusic runs either
-                    // way, so the player presumably checks the new flag itself.
+                    // way; it plays only when the new flag says sound is on.
                     if (EntryExitDialogHandler.mIsSoundEnable)
                     {
                         GameObject.Find("AudioSourceBackgroundMusic").GetComponent<BackgroundMusicHandler>().StopBackgroundMusic();
@@ -378,9 +378,9 @@ public class MainMenuHandler : MonoBehaviour
     /// <summary>
     /// Unlike ChangeIcon, this sets the Image on the named object itself, not on a child.
     /// </summary>
-    public void ChangeImage(string aGameObjName, string aResorceName)
+    public void ChangeImage(string aGameObjName, string aResourceName)
     {
-        Texture2D lTexture = Resources.Load(aResorceName) as Texture2D;
+        Texture2D lTexture = Resources.Load(aResourceName) as Texture2D;
         Sprite lSprite = Sprite.Create(lTexture, new Rect(0, 0, lTexture.width, lTexture.height), new Vector2(0.5f, 0.5f));
         GameObject.Find(aGameObjName).GetComponent<Image>().sprite = lSprite;
     }

@@ -14,8 +14,8 @@ public class RateUsHandler : MonoBehaviour {
         EDialogExit
     };
 
-    private const string RATE_US_DIALOG_PREFEB = "rate_us_status";
-    private const string RATE_US_SHOW_COUNTER_PREFEB = "rate_us_counter";
+    private const string RATE_US_DIALOG_PREF = "rate_us_status";
+    private const string RATE_US_SHOW_COUNTER_PREF = "rate_us_counter";
 
     public static GameObject mRateUsHandler = null;
     public delegate void handleRateUsDelegates(ERateUsHandler aEventId);
@@ -54,18 +54,18 @@ public class RateUsHandler : MonoBehaviour {
             case (int)ERateUsHandler.EStar3:
                 mRateUsHandler.SetActive(false);
                 _mRateUsEvent(ERateUsHandler.EDialogExit);
-                PlayerPrefs.SetInt(RATE_US_DIALOG_PREFEB, 0);
+                PlayerPrefs.SetInt(RATE_US_DIALOG_PREF, 0);
                 AlertHandlerPlugin.GetInstance().sendEmail();
                 break;
             case (int)ERateUsHandler.EStar4:
             case (int)ERateUsHandler.EStar5:
                 mRateUsHandler.SetActive(false);
                 _mRateUsEvent(ERateUsHandler.EDialogExit);            
-                PlayerPrefs.SetInt(RATE_US_DIALOG_PREFEB, 0);
+                PlayerPrefs.SetInt(RATE_US_DIALOG_PREF, 0);
                 AlertHandlerPlugin.GetInstance().OpenUrl(AlertHandlerPlugin.GetInstance().GetPackageName());
                 break;
             case (int)ERateUsHandler.EFeedack:
-                PlayerPrefs.SetInt(RATE_US_DIALOG_PREFEB, 0);
+                PlayerPrefs.SetInt(RATE_US_DIALOG_PREF, 0);
                 _mRateUsEvent(ERateUsHandler.EDialogExit);
                 mRateUsHandler.SetActive(false);
                 AlertHandlerPlugin.GetInstance().sendEmail();
@@ -100,15 +100,15 @@ public class RateUsHandler : MonoBehaviour {
 
     public bool CanShowRateUsDialog() {
         bool lQueryResult = false;
-        if (PlayerPrefs.GetInt(RATE_US_DIALOG_PREFEB, 1) == 1 && PlayerPrefs.GetInt(RATE_US_SHOW_COUNTER_PREFEB, 1) % 2 == 0)
+        if (PlayerPrefs.GetInt(RATE_US_DIALOG_PREF, 1) == 1 && PlayerPrefs.GetInt(RATE_US_SHOW_COUNTER_PREF, 1) % 2 == 0)
             lQueryResult = true;
         else
             lQueryResult = false;
         if(!mIsRateUsShown) {
             mIsRateUsShown = true;
-            int lCounter = PlayerPrefs.GetInt(RATE_US_SHOW_COUNTER_PREFEB, 1);
+            int lCounter = PlayerPrefs.GetInt(RATE_US_SHOW_COUNTER_PREF, 1);
             lCounter++;
-            PlayerPrefs.SetInt(RATE_US_SHOW_COUNTER_PREFEB, lCounter);
+            PlayerPrefs.SetInt(RATE_US_SHOW_COUNTER_PREF, lCounter);
         }        
         return lQueryResult;
     }

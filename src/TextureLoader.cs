@@ -49,7 +49,7 @@ public class TextureLoader : MonoBehaviour
     /// <summary>
     /// Null until the advert has been downloaded.
     /// </summary>
-    public Texture2D GetElnonorAdvertisemetTexture()
+    public Texture2D GetElnonorAdvertisementTexture()
     {
         return mTexture;
     }

@@ -3,7 +3,7 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 /// <summary>
-/// The jobs of the game, played through the host as a player would.
+/// What the game offers, played through the host as a player would.
 /// </summary>
 public class GameTests
 {
