@@ -54,8 +54,7 @@ public class GamePauseHandler : MonoBehaviour
     {
         GameObject adPanel = GameObject.Find("advertisement");
         Image lImage = adPanel.GetComponent<Image>();
-        GameObject lObject = GameObject.FindGameObjectWithTag("textureloadertag");
-        TextureLoader lLoader = lObject.GetComponent<TextureLoader>();
+        TextureLoader lLoader = GameObject.FindGameObjectWithTag("textureloadertag").GetComponent<TextureLoader>();
         Texture2D lTexture = lLoader.GetElnonorAdvertisementTexture();
         if (lTexture == null)
         {
@@ -85,15 +84,13 @@ public class GamePauseHandler : MonoBehaviour
         switch (aEventKey)
         {
             case (int)EGamePauseEvents.EAdsClicked:
-                GameObject lObject = GameObject.FindGameObjectWithTag("textureloadertag");
-                TextureLoader lLoader = lObject.GetComponent<TextureLoader>();
+                TextureLoader lLoader = GameObject.FindGameObjectWithTag("textureloadertag").GetComponent<TextureLoader>();
                 lLoader.OpenUrlOnClick();
                 break;
             // Back reloads the ad texture and notifies listeners but leaves the dialog active,
             // unlike Resume and Play Again.
             case (int)EGamePauseEvents.EBackKeyClicked:
-                GameObject lObject1 = GameObject.FindGameObjectWithTag("textureloadertag");
-                TextureLoader lLoader1 = lObject1.GetComponent<TextureLoader>();
+                TextureLoader lLoader1 = GameObject.FindGameObjectWithTag("textureloadertag").GetComponent<TextureLoader>();
                 lLoader1.reloadTexture();
                 // One-shot event: cleared after firing, and skipped when nobody has subscribed.
                 if (_mHandleGameEvent != null)
@@ -103,8 +100,7 @@ public class GamePauseHandler : MonoBehaviour
                 _mHandleGameEvent = null;
                 break;
             case (int)EGamePauseEvents.EResume:
-                GameObject lObject2 = GameObject.FindGameObjectWithTag("textureloadertag");
-                TextureLoader lLoader2 = lObject2.GetComponent<TextureLoader>();
+                TextureLoader lLoader2 = GameObject.FindGameObjectWithTag("textureloadertag").GetComponent<TextureLoader>();
                 lLoader2.reloadTexture();
                 lLoader2.mTextureLoadEvent -= TextureLoaded;
                 mGamePauseOject.SetActive(false);
@@ -115,8 +111,7 @@ public class GamePauseHandler : MonoBehaviour
                 _mHandleGameEvent = null;
                 break;
             case (int)EGamePauseEvents.EPlayAgain:
-                GameObject lObject3 = GameObject.FindGameObjectWithTag("textureloadertag");
-                TextureLoader lLoader3 = lObject3.GetComponent<TextureLoader>();
+                TextureLoader lLoader3 = GameObject.FindGameObjectWithTag("textureloadertag").GetComponent<TextureLoader>();
                 lLoader3.reloadTexture();
                 lLoader3.mTextureLoadEvent -= TextureLoaded;
                 mGamePauseOject.SetActive(false);
